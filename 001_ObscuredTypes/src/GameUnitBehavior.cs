@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GameUnitBehavior : MonoBehaviour
+{
+    public GameUnit unit;
+}

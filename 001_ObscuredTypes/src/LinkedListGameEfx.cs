@@ -1,0 +1,9 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class LinkedListGameEfx : LinkedList<GameEfx>
+{
+    public LinkedListGameEfx()
+        : base()
+    { }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UnitAnimationAsset : ScriptableObject
+{
+	public MasterAnimation masterAnimation;
+}
