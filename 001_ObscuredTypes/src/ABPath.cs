@@ -217,7 +217,7 @@ public static class ABPath
         return string.Format("data/{0}", masterFile);
     }
 
-    public static string Font(string fontname, string languageCode, string regionCode)
+    public static string Font(string fontname, string languageCode, string regionCode = null)
     {
         return string.Format("fonts/{1}/{0}", fontname, GetIntegratedLanguageResource(languageCode, regionCode));
     }

@@ -240,6 +240,11 @@ public static class App
 		}
 	}
 
+	public static void DebugLog(string message)
+	{
+		Debug.Log(message);
+	}
+
 	public static void SetTargetFramerate()
 	{
 		Application.targetFrameRate = App.TARGET_REFRESHRATE_LOWBATTERY;

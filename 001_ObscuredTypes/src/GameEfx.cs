@@ -1,6 +1,6 @@
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
-using SimpleTween;
+using static SimpleTween;
 
 /// <summary>
 /// ゲーム中のエフェクト表示を操作するクラスです。

@@ -9,6 +9,7 @@ public class GenericDialog : MonoBehaviour {
 
     // ロック番号
     public const int BLOCKGROUP = ButtonManager.BLOCKGROUP_MAX - 1;
+    public const int BUTTON_POSITIVE = 0;
 
     // NGUIパネルの管理リソースへの参照
     NGUIPanelManager pmanager;

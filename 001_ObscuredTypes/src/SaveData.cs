@@ -23,7 +23,7 @@ public static class SaveData
 
 	public static bool ResetSaveData()
 	{
-		return Save(false);
+		return Save(true);
 	}
 
 	private static bool Save(bool resetmode)
@@ -271,6 +271,10 @@ public static class SaveData
 					else if (param == "Player")
 					{
 						player.Deserialize(inputlist);
+					}
+					else if (param == "UnlockRecord")
+					{
+						App.unlock.Deserialize(inputlist);
 					}
 					else if (param == "AchievementRecord")
 					{

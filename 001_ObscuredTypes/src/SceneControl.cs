@@ -1665,6 +1665,7 @@ public class SceneControl : MonoBehaviour
 
 		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 		this.is_enable_backexit = true;
+		this.sceneState = SceneState.TITLE;
 	}
 
 	// タイトルを閉じてゲーム中に処理を移す

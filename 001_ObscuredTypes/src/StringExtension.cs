@@ -6,7 +6,7 @@ using System;
 
 internal static  class StringExtension
 {
-    public static string ResizeAndReplaceEnd( this string str, int size, string addEnd )
+    public static string ResizeAndReplaceEnd( this string str, int size, string addEnd = null )
     {
         // Example: "abcdef" with size 3 and "..." gives "abc...". Strings no longer than size, or
         // any string when size is 0 or less, are returned unchanged.
