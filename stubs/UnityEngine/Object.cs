@@ -14,7 +14,7 @@ namespace UnityEngine
 		private string objectName;
 		internal bool destroyed;
 
-		public string name
+		public virtual string name
 		{
 			get { return objectName ?? string.Empty; }
 			set { objectName = value; }
@@ -56,6 +56,24 @@ namespace UnityEngine
 			if (go != null) {
 				go.transform.root.gameObject.keepOnLoad = true;
 			}
+		}
+
+		/// <summary>Components of the type on active objects of the scene, in creation order.</summary>
+		public static T[] FindObjectsOfType<T>() where T : class
+		{
+			var list = new List<T>();
+			foreach (var go in Engine.objects.ToArray()) {
+				if (go.activeInHierarchy) {
+					list.AddRange(go.GetComponents<T>());
+				}
+			}
+			return list.ToArray();
+		}
+
+		public static T FindObjectOfType<T>() where T : class
+		{
+			var all = FindObjectsOfType<T>();
+			return all.Length > 0 ? all[0] : null;
 		}
 
 		public static Object Instantiate(Object original)
@@ -247,6 +265,12 @@ namespace UnityEngine
 		internal bool started;
 
 		public GameObject gameObject { get { return owner; } }
+
+		public override string name
+		{
+			get { return owner.name; }
+			set { owner.name = value; }
+		}
 		public Transform transform { get { return owner.transform; } }
 		public string tag { get { return owner.tag; } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
@@ -254,6 +278,16 @@ namespace UnityEngine
 		public Animation animation { get { return GetComponent<Animation>(); } }
 
 		public T GetComponent<T>() where T : class { return owner.GetComponent<T>(); }
+		public T GetComponentInParent<T>() where T : class
+		{
+			for (var t = transform; t != null; t = t.parentTransform) {
+				var found = t.owner.GetComponent<T>();
+				if (found != null) {
+					return found;
+				}
+			}
+			return null;
+		}
 		public T[] GetComponents<T>() where T : class { return owner.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() where T : class { return owner.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class { return owner.GetComponentsInChildren<T>(includeInactive); }
