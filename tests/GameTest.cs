@@ -1,0 +1,63 @@
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+/// <summary>Runs the game through the host in a fresh data folder, as a new program would.</summary>
+public abstract class GameTest : IDisposable
+{
+	protected readonly string folder = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+	protected readonly StringWriter output = new StringWriter();
+	protected GameHost host;
+
+	protected GameTest()
+	{
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", folder);
+		CultureInfo.CurrentCulture = new CultureInfo("en-US");
+		UnityEngine.Random.InitState(7);
+	}
+
+	/// <summary>Starts the program anew: fresh statics, as a new process has.</summary>
+	protected void Launch(string scene = "Initialize")
+	{
+		AppInitialize.isInitialize = false;
+		App.lang639 = string.Empty;
+		host = new GameHost(output);
+		host.Start(scene);
+		host.Wait(3f);
+	}
+
+	/// <summary>Launches, declines the first-run sign-in offer and waits for the title.</summary>
+	protected void LaunchToTitle()
+	{
+		Launch();
+		if (Dialog.isOpen) {
+			Press("btnNo");
+			host.Wait(0.5f);
+		}
+	}
+
+	protected void Press(string name)
+	{
+		Xunit.Assert.True(host.Press(name), output.ToString());
+	}
+
+	protected SceneControl Control { get { return GameObject.FindObjectOfType<SceneControl>(); } }
+	protected GenericDialog Dialog { get { return Control.genericDialog; } }
+
+	protected static bool Shown(string name)
+	{
+		var go = GameObject.Find(name);
+		return go != null && go.activeInHierarchy;
+	}
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", null);
+		Environment.SetEnvironmentVariable("SOCIAL_SIGNIN", null);
+		if (Directory.Exists(folder)) {
+			Directory.Delete(folder, true);
+		}
+	}
+}
