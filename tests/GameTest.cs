@@ -42,6 +42,20 @@ public abstract class GameTest : IDisposable
 		Xunit.Assert.True(host.Press(name), output.ToString());
 	}
 
+	/// <summary>Declines the first-run offer, presses Start and waits for the field.</summary>
+	protected void StartGame()
+	{
+		LaunchToTitle();
+		Press("btnStart");
+		host.Wait(2f);
+	}
+
+	/// <summary>A private field of SceneControl, as the play field's own state.</summary>
+	protected T Private<T>(string name)
+	{
+		return (T)typeof(SceneControl).GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Control);
+	}
+
 	protected SceneControl Control { get { return GameObject.FindObjectOfType<SceneControl>(); } }
 	protected GenericDialog Dialog { get { return Control.genericDialog; } }
 

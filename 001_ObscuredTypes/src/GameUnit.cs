@@ -7,6 +7,9 @@ using UnityEngine;
 
 public class GameUnit
 {
+	// Depth only orders the sprites: a collision box spans every z of the field.
+	private const float COLLISION_DEPTH = 100000.0f;
+
 	public readonly int id;
 
 	public Vector3 position;
@@ -111,12 +114,13 @@ public class GameUnit
 	}
 
 	/// <summary>
-	/// Builds the collision box around position from masterAnimation's offset and size.
+	/// Builds the collision box around position from masterAnimation's offset and size, through
+	/// the whole depth of the field.
 	/// </summary>
 	public void UpdateCollisionArea()
 	{
 		var size = masterAnimation.collisionSize;
-		collisionArea = new Bounds(Vector3.zero, new Vector3(size.x, size.y, 0.0f));
+		collisionArea = new Bounds(Vector3.zero, new Vector3(size.x, size.y, COLLISION_DEPTH));
 		UpdateCollisionPosition();
 	}
 
