@@ -15,6 +15,7 @@ public abstract class GameTest : IDisposable
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", folder);
 		CultureInfo.CurrentCulture = new CultureInfo("en-US");
 		UnityEngine.Random.InitState(7);
+		System.Console.SetOut(output);
 	}
 
 	/// <summary>Starts the program anew: fresh statics, as a new process has.</summary>

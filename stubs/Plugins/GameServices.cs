@@ -161,12 +161,13 @@ namespace GooglePlayGames
 	{
 		public static PlayGamesPlatform Instance { get; private set; }
 
+		/// <summary>Makes this platform the one Social answers through; a fresh one after an engine reset.</summary>
 		public static PlayGamesPlatform Activate()
 		{
-			if (Instance == null) {
+			if (!(Social.Active is PlayGamesPlatform)) {
 				Instance = new PlayGamesPlatform();
+				Social.Active = Instance;
 			}
-			Social.Active = Instance;
 			return Instance;
 		}
 	}

@@ -142,7 +142,7 @@ namespace UnityEngine
 			foreach (var kv in values) {
 				sb.Append(kv.Key).Append('=').Append(kv.Value).Append('\n');
 			}
-			File.WriteAllText(FilePath, sb.ToString(), Encoding.UTF8);
+			File.WriteAllText(FilePath, sb.ToString(), new UTF8Encoding(false));
 		}
 
 		internal static void Reset()
