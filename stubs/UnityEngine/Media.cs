@@ -12,14 +12,15 @@ namespace UnityEngine
 		public int cullingMask = -1;
 		public RenderTexture targetTexture;
 
-		private float Aspect { get { return Screen.height > 0 ? (float)Screen.width / Screen.height : 1f; } }
+		// World units per screen pixel: the view is 2 * orthographicSize high.
+		private float UnitsPerPixel { get { return 2f * orthographicSize / Screen.height; } }
 
 		public Vector3 ScreenToWorldPoint(Vector3 p)
 		{
 			var c = transform.position;
 			return new Vector3(
-				c.x + (p.x / Screen.width * 2f - 1f) * orthographicSize * Aspect,
-				c.y + (p.y / Screen.height * 2f - 1f) * orthographicSize,
+				c.x + (p.x - Screen.width * 0.5f) * UnitsPerPixel,
+				c.y + (p.y - Screen.height * 0.5f) * UnitsPerPixel,
 				c.z + p.z);
 		}
 
@@ -27,8 +28,8 @@ namespace UnityEngine
 		{
 			var c = transform.position;
 			return new Vector3(
-				((p.x - c.x) / (orthographicSize * Aspect) + 1f) * 0.5f * Screen.width,
-				((p.y - c.y) / orthographicSize + 1f) * 0.5f * Screen.height,
+				(p.x - c.x) / UnitsPerPixel + Screen.width * 0.5f,
+				(p.y - c.y) / UnitsPerPixel + Screen.height * 0.5f,
 				p.z - c.z);
 		}
 
