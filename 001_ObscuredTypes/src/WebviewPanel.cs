@@ -85,6 +85,7 @@ public class WebviewPanel : MonoBehaviour
 	private void OnScreenChangeNotify( Camera camera, float width, float height )
 	{
 		if( height < 0f ) return;
+		StartCoroutine( invoke_screenchange( camera, width, height ) );
 	}
 
 	
