@@ -19,13 +19,13 @@ public abstract class GameTest : IDisposable
 	}
 
 	/// <summary>Starts the program anew: fresh statics, as a new process has.</summary>
-	protected void Launch(string scene = "Initialize")
+	protected void Launch(string scene = "Initialize", float seconds = 3f)
 	{
 		AppInitialize.isInitialize = false;
 		App.lang639 = string.Empty;
 		host = new GameHost(output);
 		host.Start(scene);
-		host.Wait(3f);
+		host.Wait(seconds);
 	}
 
 	/// <summary>Launches, declines the first-run sign-in offer and waits for the title.</summary>

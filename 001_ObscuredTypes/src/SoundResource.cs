@@ -132,6 +132,7 @@ public sealed class SoundResource
             if( null != clip )
             {
                 res_audioclip[ ires ] = clip;
+                soundNames[ ires ] = obj.name;
                 ires++;
                 continue;
             }

@@ -79,6 +79,7 @@ public static class URLSchemeArgs  {
         }
 
         rawParam = strdata.Substring(urlscheme.Length+3);
+        if (rawParam != null) { parseParam(rawParam); }
         if (rawParam != null) { rawParam = WWW.UnEscapeURL(rawParam, Encoding.UTF8); }
 
         return true;

@@ -177,6 +177,7 @@ namespace UnityEngine
 		public static Object Load(string path, Type type)
 		{
 			if (registered.TryGetValue(path, out var asset) && type.IsInstanceOfType(asset)) {
+				asset.destroyed = false;
 				return asset;
 			}
 			foreach (var file in Candidates(path)) {
@@ -194,6 +195,7 @@ namespace UnityEngine
 			var prefix = path.TrimEnd('/') + "/";
 			foreach (var kv in registered) {
 				if (kv.Key == path || kv.Key.StartsWith(prefix, StringComparison.Ordinal)) {
+					kv.Value.destroyed = false;
 					list.Add(kv.Value);
 				}
 			}
@@ -211,8 +213,13 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
+		/// <summary>The asset is gone (equal to null) until it is loaded again.</summary>
 		public static void UnloadAsset(Object asset)
 		{
+			if (asset is GameObject || asset is Component) {
+				throw new ArgumentException("UnloadAsset may only be used on individual assets");
+			}
+			asset.destroyed = true;
 		}
 
 		private static IEnumerable<string> Candidates(string path)
