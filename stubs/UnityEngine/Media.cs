@@ -68,7 +68,6 @@ namespace UnityEngine
 		}
 	}
 
-	[RequireComponent(typeof(Transform))]
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
