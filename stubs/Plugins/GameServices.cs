@@ -13,8 +13,6 @@ public class AGSProfile
 
 public class AGSLeaderboard
 {
-	public string id;
-	public long score;
 }
 
 public static class AGSClient

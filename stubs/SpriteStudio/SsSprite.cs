@@ -75,17 +75,10 @@ public class SsSprite : MonoBehaviour
 		set { frame = value; }
 	}
 
-	public bool IsPlaying() { return playing; }
-
 	public void Play()
 	{
 		played = 0;
 		playing = animationValue != null;
-	}
-
-	public void Pause()
-	{
-		playing = false;
 	}
 
 	private void Update()

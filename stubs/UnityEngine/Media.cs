@@ -174,15 +174,10 @@ namespace UnityEngine
 
 	public class RenderTexture : Texture
 	{
-		public int depth { get; private set; }
-		public RenderTextureFormat format { get; private set; }
-
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
 		{
 			this.width = width;
 			this.height = height;
-			this.depth = depth;
-			this.format = format;
 		}
 	}
 

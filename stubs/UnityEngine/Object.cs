@@ -168,16 +168,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(Type type)
-		{
-			foreach (var c in components) {
-				if (type.IsInstanceOfType(c) && !c.destroyed) {
-					return c;
-				}
-			}
-			return null;
-		}
-
 		public T[] GetComponents<T>() where T : class
 		{
 			var list = new List<T>();
@@ -272,7 +262,6 @@ namespace UnityEngine
 			set { owner.name = value; }
 		}
 		public Transform transform { get { return owner.transform; } }
-		public string tag { get { return owner.tag; } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
@@ -293,7 +282,7 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class { return owner.GetComponentsInChildren<T>(includeInactive); }
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform parentTransform;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -326,15 +315,6 @@ namespace UnityEngine
 		public Transform root
 		{
 			get { var t = this; while (t.parentTransform != null) { t = t.parentTransform; } return t; }
-		}
-
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int i) { return children[i]; }
-		public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
-
-		public Transform Find(string childName)
-		{
-			return children.Find(c => c.name == childName);
 		}
 
 		public Quaternion rotation
@@ -383,8 +363,6 @@ namespace UnityEngine
 				Engine.EnabledChanged(this);
 			}
 		}
-
-		public bool isActiveAndEnabled { get { return enabledValue && owner != null && owner.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour

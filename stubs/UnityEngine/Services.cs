@@ -15,7 +15,6 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
 		public static float deltaTime { get { return unscaledDeltaTime * timeScale; } }
-		public static int frameCount { get { return Engine.FrameCount; } }
 
 		internal static void Advance(float step)
 		{
