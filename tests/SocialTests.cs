@@ -38,11 +38,14 @@ public class SocialTests : GameTest
 		Assert.True(Bridge.isLogin);
 	}
 
-	[Fact]
-	public void RefusedSignInShowsTheErrorAndUnlocksTheButtonsWhenClosed()
+	[Theory]
+	[InlineData(MarketType.GOOGLEPLAY)]
+	[InlineData(MarketType.AMAZONAPPSTORE)]
+	public void RefusedSignInShowsTheErrorAndUnlocksTheButtonsWhenClosed(MarketType market)
 	{
 		Environment.SetEnvironmentVariable("SOCIAL_SIGNIN", "refuse");
 		LaunchToTitle();
+		App.marketType = market;
 		Press("btnGPLeaderboard");
 		host.Wait(1f);
 

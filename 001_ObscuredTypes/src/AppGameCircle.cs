@@ -116,7 +116,7 @@ public class AppGameCircle : MonoBehaviour
     void serviceNotReadyHandler (string error)
     {
         this.isInitialized = false;
-        this.isDone = false;
+        this.isDone = true;
 		this.error = "service is not ready";
     }
 
