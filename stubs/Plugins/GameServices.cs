@@ -22,6 +22,11 @@ public static class AGSClient
 
 	private static bool ready;
 
+	internal static void Reset()
+	{
+		ready = false;
+	}
+
 	public static bool IsServiceReady()
 	{
 		return ready;
