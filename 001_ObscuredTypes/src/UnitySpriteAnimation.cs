@@ -21,11 +21,6 @@ public class UnitySpriteAnimation : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// The animation playing, or -1.
-	/// </summary>
-	public int PlayingIndex { get { return playIndex; } }
-
 	public void Play(int index)
 	{
 		playIndex = index;

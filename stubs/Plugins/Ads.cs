@@ -4,10 +4,49 @@
 using System;
 using UnityEngine;
 
-public class GoogleAdmob
+/// <summary>A banner of one network: shown or hidden, with the unit id it shows.</summary>
+public abstract class AdBanner
 {
-	public string UnitID { get; private set; }
+	private readonly string network;
+
+	protected AdBanner(string network)
+	{
+		this.network = network;
+	}
+
+	public string UnitID { get; protected set; }
 	public bool IsShown { get; private set; }
+
+	public void Start()
+	{
+		IsShown = true;
+		Console.WriteLine("[ads] " + network + " banner shows " + UnitID);
+	}
+
+	public void Pause()
+	{
+		if (IsShown) {
+			Console.WriteLine("[ads] " + network + " banner hides");
+		}
+		IsShown = false;
+	}
+
+	public void NextAd()
+	{
+		if (IsShown) {
+			Console.WriteLine("[ads] " + network + " banner next " + UnitID);
+		}
+	}
+
+	public static string GetAdvertisingID()
+	{
+		return string.Empty;
+	}
+}
+
+public class GoogleAdmob : AdBanner
+{
+	public GoogleAdmob() : base("admob") { }
 
 	public void Initialize(string unitID, object options)
 	{
@@ -18,74 +57,15 @@ public class GoogleAdmob
 	{
 		UnitID = unitID;
 	}
-
-	public void Start()
-	{
-		IsShown = true;
-		Console.WriteLine("[ads] admob banner shows " + UnitID);
-	}
-
-	public void Pause()
-	{
-		if (IsShown) {
-			Console.WriteLine("[ads] admob banner hides");
-		}
-		IsShown = false;
-	}
-
-	public void NextAd()
-	{
-		if (IsShown) {
-			Console.WriteLine("[ads] admob banner next " + UnitID);
-		}
-	}
-
-	public static string GetAdvertisingID()
-	{
-		return string.Empty;
-	}
 }
 
-public class MicrosoftAds
+public class MicrosoftAds : AdBanner
 {
-	public string AppID { get; private set; }
-	public string UnitID { get; private set; }
-	public int Width { get; private set; }
-	public int Height { get; private set; }
-	public bool IsShown { get; private set; }
+	public MicrosoftAds() : base("microsoft") { }
 
 	public void Initialize(string appId, string unitId, int width, int height)
 	{
-		AppID = appId;
 		UnitID = unitId;
-		Width = width;
-		Height = height;
-	}
-
-	public void Start()
-	{
-		IsShown = true;
-		Console.WriteLine("[ads] microsoft banner shows " + UnitID);
-	}
-
-	public void Pause()
-	{
-		if (IsShown) {
-			Console.WriteLine("[ads] microsoft banner hides");
-		}
-		IsShown = false;
-	}
-
-	public void NextAd()
-	{
-		if (IsShown) {
-			Console.WriteLine("[ads] microsoft banner next " + UnitID);
-		}
-	}
-
-	public static string GetAdvertisingID()
-	{
-		return string.Empty;
 	}
 }
 
