@@ -86,7 +86,14 @@ public class PlayTests : GameTest
 		Assert.True(Control.barReinforce.value < 0.05f);
 		host.Wait(7.5f);
 		Assert.Equal(0.5f, Control.barReinforce.value, 1);
-		Assert.Equal(12, Private<ListFieldGameUnit>("fieldUnitPlayer").Count);
+		var allies = Private<ListFieldGameUnit>("fieldUnitPlayer");
+		Assert.Equal(12, allies.Count);
+		var left = Private<Vector3>("posLeftAnchor").x + 50f;
+		var right = Private<Vector3>("posUnitPlayer").x - 50f;
+		var settled = allies.Where(u => u.walkSpeed == 40f).ToArray();
+		Assert.NotEmpty(settled);
+		Assert.All(settled, u => Assert.InRange(u.nextPosition.x, left, right));
+		Assert.Contains(settled, u => u.nextPosition.x > left && u.nextPosition.x < right);
 	}
 
 	[Fact]

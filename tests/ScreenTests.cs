@@ -53,9 +53,9 @@ public class ScreenTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(720, 1280, 0.5625f, false)]
-	[InlineData(1000, 1600, 0.625f, true)]
-	public void CameraFitsTheScreenRatioAndDrawsBarsWhenClipped(int width, int height, float ratio, bool clipped)
+	[InlineData(720, 1280, 750f, false)]
+	[InlineData(1000, 1600, 800f, true)]
+	public void CameraFitsTheScreenRatioAndDrawsBarsWhenClipped(int width, int height, float size, bool clipped)
 	{
 		LaunchToTitle();
 		Screen.SetResolution(width, height, false);
@@ -70,7 +70,7 @@ public class ScreenTests : GameTest
 			resize.texBlack = new Texture2D(1, 1);
 			go.SetActive(true);
 
-			Assert.Equal(800f * ratio / 0.6f, camera.orthographicSize, 2);
+			Assert.Equal(size, camera.orthographicSize, 2);
 			Assert.Same(camera, seen);
 			Assert.Equal(clipped, GUICameraResize.ClipHorizonPixel > 0f);
 			Assert.Equal(GUICameraResize.WorldRightTop.x - GUICameraResize.WorldLeftTop.x, GUICameraResize.WorldWidth);
@@ -120,6 +120,11 @@ public class ScreenTests : GameTest
 		Assert.Null(renderCamera.targetTexture);
 		Assert.True(texture == null);
 		Assert.True(mesh == null);
+
+		blur.Begin();
+		Assert.True(renderCamera.enabled);
+		Assert.NotNull(renderCamera.targetTexture);
+		Assert.Equal(24, go.GetComponent<MeshFilter>().mesh.vertices.Length);
 	}
 
 	[Fact]
@@ -280,11 +285,42 @@ public class ScreenTests : GameTest
 		Assert.False(go.activeSelf);
 		Assert.Equal(2f, go.transform.localScale.x);
 		Assert.False(NGUIPanelManager.DismissImmediate(panel));
+		Assert.True(NGUIPanelManager.BringInImmediate(panel));
+		Assert.Equal(Vector3.zero.y, go.transform.localPosition.y);
+		Assert.Equal(1f, go.transform.localScale.x);
+		Assert.True(NGUIPanelManager.DismissImmediate(panel));
 
 		Assert.True(NGUIPanelManager.BeginExEasingImmediate(panel, 0));
 		Assert.Equal(50f, go.transform.localPosition.x);
 		Assert.False(NGUIPanelManager.BeginExEasingImmediate(panel, 3, true));
 		Assert.True(NGUIPanelManager.BeginExEasing(panel, true, 0, true, () => calls++));
 		Assert.Equal(4, calls);
+
+		var dialogs = GameObject.Find("Dialogs").GetComponent<NGUIPanelManager>();
+		dialogs.BringIn("Ok");
+		host.Wait(0.3f);
+		dialogs.DismissImmediate();
+		Assert.False(Shown("Ok"));
+		Assert.NotNull(dialogs.BringIn("Ok"));
+		Assert.True(Shown("Ok"));
+	}
+
+	[Fact]
+	public void ButtonWithATouchAnimationOnAnotherEventStillFlowsAndUnlocks()
+	{
+		LaunchToTitle();
+		var go = Inactive("btnPlain");
+		go.AddComponent<UIEventListener>();
+		var flow = go.AddComponent<ButtonFlow>();
+		flow.TouchAnimation = new AnimationClip { name = "push", length = 0.1f };
+		flow.AnimationEvent = ButtonFlow.Mode.RELEASE;
+		go.SetActive(true);
+		string flowed = null;
+		ButtonFlow.flowEvent += (name, group, button) => flowed = name;
+
+		Press("btnPlain");
+		host.Wait(0.1f);
+		Assert.Equal("btnPlain", flowed);
+		Assert.False(ButtonManager.IsLock(0));
 	}
 }

@@ -90,6 +90,9 @@ public class SocialTests : GameTest
 		var record = new AchievementRecord(trophy.id);
 		record.complete = true;
 		Bridge.SendAchievementUnlock(trophy, record);
+		if (market == MarketType.AMAZONAPPSTORE) {
+			Bridge.GetComponent<AppGameCircle>().SendAchievementUnlock("ach.partial", 40.0);
+		}
 		host.Wait(0.2f);
 		Bridge.DashboardLeaderboards();
 		Bridge.DashboardAchievement();
@@ -99,6 +102,8 @@ public class SocialTests : GameTest
 		Assert.Contains((market == MarketType.APPSTORE ? trophy.gamecenter_id : trophy.gamecircle_id) + ": 100%", shown);
 		if (market == MarketType.APPSTORE) {
 			Assert.True(record.uploadSocialPlatform);
+		} else {
+			Assert.Contains("ach.partial: 40%", shown);
 		}
 	}
 

@@ -104,11 +104,17 @@ public class SoundTests : GameTest
 		copy.SetActive(false);
 		copy.AddComponent<SoundSE>().persistent = true;
 		copy.SetActive(true);
+		var bgm = SoundBGM.Instance;
+		var copyBgm = new GameObject("SoundBGM");
+		copyBgm.AddComponent<SoundBGM>();
 		Application.LoadLevel("Game");
 		host.Wait(0.5f);
 
 		Assert.True(copy == null);
 		Assert.Same(menu, SoundSE.GetMenuSEObjectInScene());
+		Assert.True(copyBgm == null);
+		Assert.False(bgm == null);
+		Assert.Same(bgm, SoundBGM.Instance);
 	}
 
 	[Fact]

@@ -66,6 +66,16 @@ public class UtilityTests : GameTest
 	}
 
 	[Fact]
+	public void BounceTweensDipBackOnTheirWayToTheEnd()
+	{
+		var bounceOut = new SimpleTween.Tween(SimpleTween.Method.BounceOut, false, Vector2.zero, new Vector2(100f, 0f));
+		Assert.True(bounceOut.LinearInterpolate(0.8f).x < bounceOut.LinearInterpolate(0.72f).x);
+		Assert.Equal(100f, bounceOut.LinearInterpolate(1f).x, 3);
+		var bounceIn = new SimpleTween.Tween(SimpleTween.Method.BounceIn, false, Vector2.zero, new Vector2(100f, 0f));
+		Assert.True(bounceIn.LinearInterpolate(0.27f).x < bounceIn.LinearInterpolate(0.2f).x);
+	}
+
+	[Fact]
 	public void StringHelpersEncodingAndTimer()
 	{
 		int start, last;
@@ -112,6 +122,10 @@ public class UtilityTests : GameTest
 		ObscuredDateTime.SetNewCryptoKey(4242);
 		Assert.Equal(date, (DateTime)obscured);
 		Assert.True(obscured == date);
+		var restored = default(ObscuredDateTime);
+		restored.SetEncrypted(ObscuredDateTime.Encrypt(date));
+		Assert.Equal(date, (DateTime)restored);
+		Assert.True(obscured.Equals((object)restored));
 		Assert.Equal(TimeSpan.FromHours(1), (obscured + TimeSpan.FromHours(1)) - obscured);
 		Assert.Equal(date, ObscuredDateTime.Decrypt(obscured.GetEncrypted()));
 		Assert.Equal(DateTime.MinValue, (DateTime)default(ObscuredDateTime));

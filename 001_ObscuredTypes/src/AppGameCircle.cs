@@ -196,7 +196,7 @@ public class AppGameCircle : MonoBehaviour
 
         this.isDone = false;
         this.error = null;
-		AGSAchievementsClient.UpdateAchievementProgress(achievementId, 100.0f);
+		AGSAchievementsClient.UpdateAchievementProgress(achievementId, (float)progress);
 	}
 
     void updateAchievementSucceeded (string achievementId)

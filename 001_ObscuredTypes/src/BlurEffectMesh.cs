@@ -88,6 +88,7 @@ public class BlurEffectMesh : MonoBehaviour
 		}
 		
 		this.blurRenderingCamera.targetTexture = rendertarget;
+		this.blurRenderingCamera.enabled = true;
 		this.blurRenderingCamera.gameObject.SetActive(true);
 
 		this.renderer.material.mainTexture = rendertarget;
@@ -113,6 +114,7 @@ public class BlurEffectMesh : MonoBehaviour
 		}
 
 		this.blurState = new BlurState[this.blurPlane];
+		if (this.mesh_mesh == null) { this.mesh_mesh = new Mesh(); }
 
 // Vertex初期化.
 		int vertex_offset = 0;

@@ -318,7 +318,7 @@ public class ButtonFlow : MonoBehaviour {
     IEnumerator event_touch_process() {
 
         // アニメーション待ち
-        if (TouchAnimation != null) {
+        if (TouchAnimation != null && animation != null) {
             Animation a = animation;
             while (a.isPlaying) {
                 yield return null;

@@ -155,7 +155,7 @@ public class GUICameraResize : MonoBehaviour {
             ratioEx = invEx / set_ratio;
         }
 
-        camera.orthographicSize = base_orthosize * ratioEx;
+        if (nratio < set_ratio - epsilon) camera.orthographicSize = base_orthosize * ratioEx;
 
         // ワールド座標で定義されたX切れ目のスクリーン上位置を特定
         {

@@ -31,6 +31,7 @@ public class ListFieldGameUnit : List<GameUnit>
         {
             base.Sort(delegate(GameUnit arg1, GameUnit arg2)
             {
+                if (arg1.position.x == arg2.position.x) { return 0; }
                 if (arg1.position.x >= arg2.position.x) { return 1; }
                 else { return -1; }
             });
@@ -39,6 +40,7 @@ public class ListFieldGameUnit : List<GameUnit>
         {
             base.Sort(delegate(GameUnit arg1, GameUnit arg2)
             {
+                if (arg1.position.x == arg2.position.x) { return 0; }
                 if (arg1.position.x >= arg2.position.x) { return -1; }
                 else { return 1; }
             });

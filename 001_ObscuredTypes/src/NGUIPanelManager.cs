@@ -67,7 +67,8 @@ public class NGUIPanelManager : MonoBehaviour
 	private string[] panelNames;
 	/// <summary>
 	/// Panel opened by the name-based BringIn; it is set only after its forward tween completes,
-	/// and it is cleared when another panel is brought in or after Dismiss finishes.
+	/// and it is cleared when another panel is brought in, after Dismiss finishes or by
+	/// DismissImmediate.
 	/// </summary>
 	private UIPanel lastBringPanel;
 
@@ -163,6 +164,7 @@ public class NGUIPanelManager : MonoBehaviour
 	/// </summary>
 	public void DismissImmediate()
 	{
+		lastBringPanel = null;
 		for( int i = 0;i < panel.Length;i++ ){
 			NGUIPanelEasing panelEasing = panel[i].GetComponent<NGUIPanelEasing>();
 			if( panelEasing != null ){
@@ -333,7 +335,7 @@ public class NGUIPanelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Activates the panel and snaps it to its backward end values, with no tween and no callback.
+	/// Activates the panel and snaps it to its forward end values, with no tween and no callback.
 	/// </summary>
 	public static bool BringInImmediate( UIPanel panel, bool forceactive = false )
 	{
@@ -342,9 +344,9 @@ public class NGUIPanelManager : MonoBehaviour
 			NGUIPanelEasing panelEasing = panel.GetComponent<NGUIPanelEasing>();
 			if( panelEasing != null ){
 				Transform trans = panel.cachedTransform;
-				trans.localPosition = panelEasing.backward.toPosition;
-				trans.localScale = panelEasing.backward.toScale;
-				panel.alpha = panelEasing.backward.toColor.a;
+				trans.localPosition = panelEasing.forward.toPosition;
+				trans.localScale = panelEasing.forward.toScale;
+				panel.alpha = panelEasing.forward.toColor.a;
 			}
 			return true;
 		}

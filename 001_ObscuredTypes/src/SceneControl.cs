@@ -330,10 +330,10 @@ public class SceneControl : MonoBehaviour
 		walk.y = UnityEngine.Random.Range(unit.position.y - 100, unit.position.y + 100);
 		
 		// 手前に 50 units を「絶対に歩かない」ようにする
-		if (walk.x >= posLeftAnchor.x + 50.0f) {
+		if (walk.x <= posLeftAnchor.x + 50.0f) {
 			walk.x = posLeftAnchor.x + 50.0f;
 		}
-		else if (walk.x <= posUnitPlayer.x - 50.0f) {
+		else if (walk.x >= posUnitPlayer.x - 50.0f) {
 			walk.x = posUnitPlayer.x - 50.0f;
 		}
 		

@@ -80,7 +80,26 @@ public static class SimpleTween
 				val = sign * val * 0.5f + 0.5f;
 			}
 		}
+		else if (method == Method.BounceIn)
+		{
+			val = 1f - BounceOut(1f - val);
+		}
+		else if (method == Method.BounceOut)
+		{
+			val = BounceOut(val);
+		}
         return val;
+	}
+
+	// Bounces that settle at 1, as a ball dropped on the floor: 0.5 gives about 0.77 and 0.8 about
+	// 0.94, after the peak of 1 near 0.727.
+	static float BounceOut( float val )
+	{
+		if (val < 1f / 2.75f) return 7.5625f * val * val;
+		if (val < 2f / 2.75f) { val -= 1.5f / 2.75f; return 7.5625f * val * val + 0.75f; }
+		if (val < 2.5f / 2.75f) { val -= 2.25f / 2.75f; return 7.5625f * val * val + 0.9375f; }
+		val -= 2.625f / 2.75f;
+		return 7.5625f * val * val + 0.984375f;
 	}
 	
 }

@@ -145,7 +145,7 @@ public class SoundBGM : MonoBehaviour
 	void Awake()
 	{
 		if (Instance != null) {
-			Object.Destroy(Instance);
+			Object.Destroy(gameObject);
 			return;
 		}
 

@@ -202,8 +202,10 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		/// <param name="encrypted">Previously encrypted value.</param>
 		public void SetEncrypted(RawEncryptedDateTime encrypted)
 		{
-			// The raw value is stored without re-encryption.
+			// The raw value is stored without re-encryption, as encrypted with the current static key.
 			hiddenValue = encrypted;
+			currentCryptoKey = cryptoKey;
+			inited = true;
 
 			if (ObscuredCheatingDetector.isRunning)
 				fakeValue = InternalDecrypt();
@@ -242,10 +244,10 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
 		/// <summary>Returns a value indicating whether the decrypted DateTime is equivalent to a specified other object.</summary>
 		/// <param name="other">An object to compare to the decrypted DateTime.</param>
-		/// <returns>true if obj is a DateTime and represents the same value; otherwise, false.</returns>
+		/// <returns>true if obj is a DateTime or ObscuredDateTime and represents the same value; otherwise, false.</returns>
 		public override bool Equals(object other)
 		{
-			return InternalDecrypt().Equals(other);
+			return InternalDecrypt().Equals(other is ObscuredDateTime ? ((ObscuredDateTime)other).InternalDecrypt() : other);
 		}
 
 		/// <summary>Returns the hash code for the DateTime or ObscuredDateTime.</summary>
