@@ -22,7 +22,14 @@ public class PlayTests : GameTest
 		Assert.True(Shown("pnStatus"));
 		Assert.Contains("bgm: game01", host.Look());
 		Assert.Equal(Vector3.zero.y, Control.cameraGame.transform.localPosition.y);
-		Assert.Equal(-350f, Private<GameUnit>("unitPlayer").position.x, 1);
+		var player = Private<GameUnit>("unitPlayer");
+		Assert.Equal(-350f, player.position.x, 1);
+		Assert.Equal(Private<Vector3>("posUnitPlayer").y * 0.9f, player.position.z, 2);
+		Assert.Same(player, GObject.ReferenceGameUnit(player.id));
+		Assert.Null(GObject.ReferenceGameUnit(0));
+		var idle = (System.Collections.Generic.Stack<SsSprite>)typeof(GObject).GetField("ssSpritePoolStack",
+			System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+		Assert.Contains(idle, s => s.transform.position.Equals(GameObject.Find("refDisplayOut").transform.position));
 
 		var enemies = Private<ListFieldGameUnit>("fieldUnitEnemy");
 		for (int i = 0; i < 300 && enemies.Count == 0; i++) {

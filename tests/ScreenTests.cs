@@ -164,6 +164,10 @@ public class ScreenTests : GameTest
 		Press("btnSub");
 		Assert.Equal(2, closed);
 		Assert.True(panel.IsPushSubButton());
+
+		panel.OpenURL(camera, "http://example.test/help", () => closed++);
+		Press("btnClose");
+		Assert.False(panel.IsPushSubButton());
 	}
 
 	[Fact]
@@ -322,5 +326,23 @@ public class ScreenTests : GameTest
 		host.Wait(0.1f);
 		Assert.Equal("btnPlain", flowed);
 		Assert.False(ButtonManager.IsLock(0));
+
+		flowed = null;
+		flow.TouchEvent = ButtonFlow.Mode.RELEASE;
+		flow.isControl = false;
+		Press("btnPlain");
+		host.Wait(0.1f);
+		Assert.Null(flowed);
+
+		var second = new GameObject("SecondButtonManager");
+		second.AddComponent<ButtonManager>();
+		UnityEngine.Object.Destroy(second);
+		host.Wait(0.1f);
+		flow.isControl = true;
+		Press("btnPlain");
+		host.Wait(0.2f);
+		Assert.Equal("btnPlain", flowed);
+		ButtonManager.Lock(0);
+		Assert.True(ButtonManager.IsLock(0));
 	}
 }

@@ -57,10 +57,17 @@ public class SoundTests : GameTest
 		App.appConfig.switchBGM = false;
 		Bgm.UpdateAppVolumeSetting();
 		Assert.All(Bgm.GetComponents<AudioSource>(), s => Assert.Equal(0f, s.volume));
+		Bgm.PlaySubSound(BGMIndex.START);
+		host.Wait(2.7f);
+		Assert.Equal(0f, Bgm.GetComponents<AudioSource>()[1].volume);
 		App.appConfig.switchBGM = true;
 		App.appConfig.volumeBGM = 0.5f;
 		Bgm.UpdateAppVolumeSetting();
 		Assert.All(Bgm.GetComponents<AudioSource>(), s => Assert.Equal(0.5f, s.volume));
+		Bgm.LoadQueue(BGMIndex.START);
+		Bgm.Stop();
+		host.Wait(1.5f);
+		Assert.Equal(LoadState.COMPLETE, Bgm.loadState);
 
 		Bgm.Release();
 		Assert.Empty(Playing(Bgm));
@@ -93,6 +100,11 @@ public class SoundTests : GameTest
 		host.Wait(0.05f);
 		se.Play(0, false);
 		Assert.Equal(new[] { "beep" }, Playing(se));
+
+		se.UpdateSoundClipDictionary(new SoundClipDictionary { soundClips = new[] { AudioClip.Create("boop", 1f) } });
+		host.Wait(0.05f);
+		se.Play(0, false);
+		Assert.Equal(new[] { "boop" }, Playing(se));
 	}
 
 	[Fact]
@@ -112,6 +124,12 @@ public class SoundTests : GameTest
 
 		Assert.True(copy == null);
 		Assert.Same(menu, SoundSE.GetMenuSEObjectInScene());
+		var again = new GameObject("SoundSE_Menu");
+		again.SetActive(false);
+		again.AddComponent<SoundSE>().persistent = true;
+		again.SetActive(true);
+		host.Wait(0.1f);
+		Assert.True(again == null);
 		Assert.True(copyBgm == null);
 		Assert.False(bgm == null);
 		Assert.Same(bgm, SoundBGM.Instance);

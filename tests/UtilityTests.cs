@@ -47,6 +47,8 @@ public class UtilityTests : GameTest
 		Directory.CreateDirectory(folder);
 		var settings = Path.Combine(folder, "misc.txt");
 		Assert.Equal(1, MiscSettings.Initialize(settings));
+		byte[] none;
+		Assert.False(IOMasterFile.FileRead(settings, out none));
 		File.WriteAllText(settings, "# comment\nARCHER_UPGRADEID=1,2\n");
 		Assert.Equal(0, MiscSettings.Initialize(settings));
 
@@ -59,6 +61,7 @@ public class UtilityTests : GameTest
 			return new WWW("file://" + file).isAvailableTextureFormat();
 		};
 		Assert.True(check(new byte[] { 255, 216, 255, 224, 0, 16, 74, 70, 73, 70, 0, 1 }));
+		Assert.True(check(new byte[] { 255, 216, 255, 225, 0, 16, 69, 120, 105, 102, 0, 0 }));
 		Assert.True(check(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13 }));
 		Assert.False(check(new byte[] { 71, 73, 70, 56, 57, 97, 1, 0, 1, 0, 0, 0 }));
 		Assert.False(check(new byte[] { 137, 80, 78, 71 }));

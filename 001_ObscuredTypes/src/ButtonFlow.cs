@@ -279,6 +279,10 @@ public class ButtonFlow : MonoBehaviour {
     // イベント処理
     //==========================================================
     bool on_event_touch(bool lockcheck) {
+        if (isControl == false) {
+            return (false);
+        }
+
         // ロック状態
         if (lockcheck && ButtonManager.IsLock(UI_groupIndex)) {
             return (false);

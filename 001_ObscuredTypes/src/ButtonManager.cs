@@ -19,12 +19,18 @@ public class ButtonManager : MonoBehaviour {
             g_instance = this;
         }
         blockstate = isBlockState;
+        if (g_instance != this) {
+            return;
+        }
         ButtonFlow.flowEvent = null;
         ButtonFlow.flowPreCheckEvent = null;
     }
 
     // 破棄
     void OnDestroy() {
+        if (g_instance != this) {
+            return;
+        }
         ButtonFlow.flowEvent = null;
         ButtonFlow.flowPreCheckEvent = null;
         g_instance = null;

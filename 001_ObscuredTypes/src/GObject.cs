@@ -341,6 +341,10 @@ public class GObject
     /// <returns>GameUnitの参照。プールにない場合はnull</returns>
     public static GameUnit ReferenceGameUnit(int id)
     {
+        if (id < 1 || id > GObject.unitPool.Count)
+        {
+            return null;
+        }
         return GObject.unitPool[id - 1];
     }
 

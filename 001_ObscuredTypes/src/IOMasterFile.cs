@@ -42,12 +42,19 @@ public class IOMasterFile
 	public static bool FileRead(string path, out byte[] filebytes)
 	{
 		filebytes = null;
-		byte[] array = File.ReadAllBytes(path);
-		if (array == null)
+		try
+		{
+			byte[] array = File.ReadAllBytes(path);
+			if (array == null)
+			{
+				return false;
+			}
+			filebytes = array;
+		}
+		catch
 		{
 			return false;
 		}
-		filebytes = array;
 		return true;
 	}
 

@@ -532,6 +532,7 @@ public class SceneControl : MonoBehaviour
 
 		// 主人公を作る
 		unitPlayer = GObject.GameUnit(unitAnimation[0].masterAnimation);
+		zoffsetScale = 0.90000004f;
 		var unitPlayerZOffset = (float)posUnitPlayer.y * zoffsetScale;
 		// プレイヤーユニットは画面外、横から登場になる
 		unitPlayer.position = new Vector3(posLeftAnchor.x - 1000.0f, posUnitPlayer.y, unitPlayerZOffset);
@@ -548,8 +549,6 @@ public class SceneControl : MonoBehaviour
 
 		socialBridge = SocialPlatformSDKBridge.GetObjectInScene();
 		
-		zoffsetScale = 0.90000004f;
-
 
 		// アチーブメント初期化
 		achievement_initialize();
@@ -1357,6 +1356,7 @@ public class SceneControl : MonoBehaviour
 
 		wposGameWorldOrigin = this.refGameWorldOrigin.position;
 		wposDisplayOut = this.refDisplayOut.position;
+		GObject.DisplayOut = wposDisplayOut;
 		posUnitPlayer  = WorldToGame(refUnitPlayer);
 		posRightAnchor = WorldToGame(refRightAnchor);
 		posLeftAnchor  = WorldToGame(refLeftAnchor);

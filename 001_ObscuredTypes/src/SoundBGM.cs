@@ -75,7 +75,13 @@ public class SoundBGM : MonoBehaviour
 				source[0].Play();
 
 				source[1].loop = loop;
+#if UNITY_IPHONE
+				source[1].PlayScheduled(AudioSettings.dspTime + wt + bgmSet.gapTimeOffsetIOS);
+#elif UNITY_ANDROID
 				source[1].PlayScheduled(AudioSettings.dspTime + wt + bgmSet.gapTimeOffsetAndroid);
+#else
+				source[1].PlayScheduled(AudioSettings.dspTime + wt + bgmSet.gapTimeOffsetWindows);
+#endif
 			}
 		}
 
@@ -315,7 +321,7 @@ public class SoundBGM : MonoBehaviour
 	private IEnumerator bgm_stopcheck()
 	{
 		yield return new WaitForSeconds(1.0f);
-		while (bgm != null || loadIndex_nextqueue >= 0) {
+		while (bgm != null && loadIndex_nextqueue >= 0) {
 			if (bgm.isPlaying == false) {
 				int tmp = loadIndex_nextqueue;
 				loadIndex_nextqueue = -1;
@@ -407,7 +413,7 @@ public class SoundBGM : MonoBehaviour
 			yield return null;
 		}
 
-		if (bgm.volume <= 0.0f) {
+		if (bgm.volume <= 0.0f && App.appConfig.switchBGM) {
 			if (fadeTime > 0.0f) {
 				float wpol;
 				float vpolmax = App.appConfig.volumeBGM;

@@ -42,7 +42,7 @@ public class SoundSE : MonoBehaviour
 	{
 		if (_instance != null) {
 			if (persistent == true) {
-				if (_instance.ContainsKey(gameObject.name) == true) {
+				if (_instance.ContainsKey(gameObject.name) == true && _instance[gameObject.name] == this) {
 					_instance.Remove(gameObject.name);
 				}
 			}
@@ -100,6 +100,9 @@ public class SoundSE : MonoBehaviour
 			group = new VoiceGroup[1];
 			group[0] = default(VoiceGroup);
 			group[0].se = GetComponents<AudioSource>();
+			if (group[0].se.Length <= 0) {
+				group[0].se = new AudioSource[] { gameObject.AddComponent<AudioSource>() };
+			}
 			group[0].seIdx = 0;
 			groupIndex = null;
 		} else {

@@ -15,10 +15,14 @@ public static class WWWExtensions
 			{
 				if (_bytes_sign[1] == 216)
 				{
-					if (_bytes_sign[6] == 74 &&
+					if ((_bytes_sign[6] == 74 &&		// JFIF
 					    _bytes_sign[7] == 70 &&
 					    _bytes_sign[8] == 73 &&
-					    _bytes_sign[9] == 70
+					    _bytes_sign[9] == 70) ||
+					    (_bytes_sign[6] == 69 &&		// Exif
+					    _bytes_sign[7] == 120 &&
+					    _bytes_sign[8] == 105 &&
+					    _bytes_sign[9] == 102)
 					    ) {
 						return true;
 					}

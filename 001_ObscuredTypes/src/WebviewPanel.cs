@@ -33,6 +33,8 @@ public class WebviewPanel : MonoBehaviour
 
     public void OpenURL( Camera cam, string url, Action closeComplete )
     {
+        isSubButton = false;
+
         if( button != null )
         {
             button.onClick = ( go ) =>
@@ -49,7 +51,7 @@ public class WebviewPanel : MonoBehaviour
             subButton.onClick = ( go ) =>
             {
                 // Set before Release so that IsPushSubButton can report which button closed the
-                // panel; nothing here resets it.
+                // panel; the next OpenURL resets it.
                 isSubButton = true;
                 
                 Release();
