@@ -83,7 +83,7 @@ public class SceneControl : MonoBehaviour
 	private float					touchReinputTime;
 	private int[]					frame_gamesound;
 	private ListFieldGameUnit		listUnitSortWork;
-	private List<GameUnit>			listUnitDestoy;
+	private List<GameUnit>			listUnitDestroy;
 	private Queue<TouchInfo>		queueTouch;
 	private LinkedListGameEfx		listAnmKoban;
 	private bool					isMainLoop;
@@ -207,7 +207,7 @@ public class SceneControl : MonoBehaviour
 		unit.UpdateCollisionPosition();
 		
 		if (unit.position.x <= (posLeftAnchor.x - clipExtentSize)) {
-			this.listUnitDestoy.Add(unit);
+			this.listUnitDestroy.Add(unit);
 		}
 	}
 
@@ -218,7 +218,7 @@ public class SceneControl : MonoBehaviour
 		}
 		
 		if (!clipGameWorld.Contains(unit.position)) {
-			listUnitDestoy.Add(unit);
+			listUnitDestroy.Add(unit);
 		}
 		
 		unit.aiContTime += deltaTime;
@@ -231,45 +231,45 @@ public class SceneControl : MonoBehaviour
 
 	private void enemyai_enemy_kill(GameUnit unit, bool istap)
 	{
-		var yoffset = UnityEngine.Random.Range(200.0f, 600.0f);
+		var xspeed = UnityEngine.Random.Range(200.0f, 600.0f);
 		if (UnityEngine.Random.Range(0, 100) < 50) {
-			yoffset = -yoffset;
+			xspeed = -xspeed;
 		}
 		
-		unit.flyDirectionAccel.x = yoffset;
+		unit.flyDirectionAccel.x = xspeed;
 		unit.flyDirectionAccel.y = UnityEngine.Random.Range(500, 700);
 		this.enemyai_initialize(unit, UnitAIPattern.DEATH, unit.SpriteLastHorizontal);
 
 		if (istap) {
-			var n1 = UnityEngine.Random.Range(2, 10);
-			var v1 = kobanValue;
-			v1 /= n1;
-			if (v1 < 1) {
-				v1 = kobanValue;
-				n1 = 1;
+			var count = UnityEngine.Random.Range(2, 10);
+			var value = kobanValue;
+			value /= count;
+			if (value < 1) {
+				value = kobanValue;
+				count = 1;
 			}
-			gamemain_popkoban(unit, n1, v1);
+			gamemain_popkoban(unit, count, value);
 		}
 		else {
-			var n1 = UnityEngine.Random.Range(2, 10);
-			var v1 = kobanValue / 10;
-			v1 /= n1;
-			if (v1 < 1) {
-				v1 = kobanValue;
-				n1 = 1;
+			var count = UnityEngine.Random.Range(2, 10);
+			var value = kobanValue / 10;
+			value /= count;
+			if (value < 1) {
+				value = kobanValue;
+				count = 1;
 			}
-			gamemain_popkoban(unit, n1, v1);
+			gamemain_popkoban(unit, count, value);
 		}
 	}
 
 
 	private void reinforceai_main()
 	{
-		var enemies = fieldUnitPlayer;
+		var allies = fieldUnitPlayer;
 		var unit = default(GameUnit);
 		
-		for (var i = 0; i < enemies.Count; i++) {
-			unit = enemies[i];
+		for (var i = 0; i < allies.Count; i++) {
+			unit = allies[i];
 			
 			switch (unit.currentAI)
 			{
@@ -326,22 +326,22 @@ public class SceneControl : MonoBehaviour
 		Vector2 walk;
 		
 		walk = new Vector2();
-		walk.x = UnityEngine.Random.Range(unit.position.x - 100, unit.position.x + 100);
-		walk.y = UnityEngine.Random.Range(unit.position.y - 100, unit.position.y + 100);
+		walk.x = UnityEngine.Random.Range(unit.position.x - App.REINFORCE_HAIKAIRANGE, unit.position.x + App.REINFORCE_HAIKAIRANGE);
+		walk.y = UnityEngine.Random.Range(unit.position.y - App.REINFORCE_HAIKAIRANGE, unit.position.y + App.REINFORCE_HAIKAIRANGE);
 		
 		// 手前に 50 units を「絶対に歩かない」ようにする
-		if (walk.x <= posLeftAnchor.x + 50.0f) {
-			walk.x = posLeftAnchor.x + 50.0f;
+		if (walk.x <= posLeftAnchor.x + App.REINFORCE_WIDTHRANGE) {
+			walk.x = posLeftAnchor.x + App.REINFORCE_WIDTHRANGE;
 		}
-		else if (walk.x >= posUnitPlayer.x - 50.0f) {
-			walk.x = posUnitPlayer.x - 50.0f;
+		else if (walk.x >= posUnitPlayer.x - App.REINFORCE_WIDTHRANGE) {
+			walk.x = posUnitPlayer.x - App.REINFORCE_WIDTHRANGE;
 		}
 		
-		if (walk.y >= (posUnitPlayer.y + 100.0f + 5.0f)) {
-			walk.y = (posUnitPlayer.y + 100.0f + 5.0f);
+		if (walk.y >= (posUnitPlayer.y + App.UNITHEIGHT_RANGE + 5.0f)) {
+			walk.y = (posUnitPlayer.y + App.UNITHEIGHT_RANGE + 5.0f);
 		}
-		else if (walk.y <= (posUnitPlayer.y - 100.0f - 5.0f)) {
-			walk.y = (posUnitPlayer.y - 100.0f - 5.0f);
+		else if (walk.y <= (posUnitPlayer.y - App.UNITHEIGHT_RANGE - 5.0f)) {
+			walk.y = (posUnitPlayer.y - App.UNITHEIGHT_RANGE - 5.0f);
 		}
 		
 		unit.nextPosition = walk;
@@ -383,11 +383,11 @@ public class SceneControl : MonoBehaviour
 		}
 		
 		if (unit.flyDirectionAccel.x == 0.0f && unit.flyDirectionAccel.y == 0.0f) {
-			unit.walkSpeed = 40.0f;
+			unit.walkSpeed = App.REINFORCE_NORMALSPEED;
 			this.reinforceai_walkposition_resetup(unit);
 		}
 		
-		unit.position.z = ((float)unit.position.y * zoffsetScale) + (((int)unit.unitType) * 0.1f);
+		unit.position.z = (unit.position.y * zoffsetScale) + (((int)unit.unitType) * 0.1f);
 		unit.UpdateCollisionPosition();
 	}
 
@@ -398,7 +398,7 @@ public class SceneControl : MonoBehaviour
 		}
 		
 		if (!clipGameWorld.Contains(unit.position)) {
-			listUnitDestoy.Add(unit);
+			listUnitDestroy.Add(unit);
 		}
 		
 		unit.aiContTime += deltaTime;
@@ -411,10 +411,10 @@ public class SceneControl : MonoBehaviour
 
 	private void reinforceai_reinforce_kill(GameUnit unit)
 	{
-		var yoffset = UnityEngine.Random.Range(400.0f, 900.0f);
-		yoffset = -yoffset;
+		var xspeed = UnityEngine.Random.Range(400.0f, 900.0f);
+		xspeed = -xspeed;
 		
-		unit.flyDirectionAccel.x = yoffset;
+		unit.flyDirectionAccel.x = xspeed;
 		unit.flyDirectionAccel.y = UnityEngine.Random.Range(500, 700);
 		this.reinforceai_initialize(unit, UnitAIPattern.DEATH);
 	}
@@ -423,7 +423,7 @@ public class SceneControl : MonoBehaviour
 
 	private void enemy_generate(int level)
 	{
-		var defid = (UnitType)(popTypes[UnityEngine.Random.Range(0, popTypes.Length)]);
+		var defid = popTypes[UnityEngine.Random.Range(0, popTypes.Length)];
 		
 		if (level == 0) {
 			this.enemygenerate_standard(defid, UnityEngine.Random.Range(5, 15), scrollSpeed, 100.0f);
@@ -510,7 +510,7 @@ public class SceneControl : MonoBehaviour
 		}
 		
 		// 次の判定まで 10 秒置く
-		achievementUpdateTime = 10.0f;
+		achievementUpdateTime = App.ACHEVEMENTCHECK_PERIOD;
 		
 		return count;
 	}
@@ -533,18 +533,15 @@ public class SceneControl : MonoBehaviour
 		// 主人公を作る
 		unitPlayer = GObject.GameUnit(unitAnimation[0].masterAnimation);
 		zoffsetScale = 0.90000004f;
-		var unitPlayerZOffset = (float)posUnitPlayer.y * zoffsetScale;
+		var unitPlayerZOffset = posUnitPlayer.y * zoffsetScale;
 		// プレイヤーユニットは画面外、横から登場になる
 		unitPlayer.position = new Vector3(posLeftAnchor.x - 1000.0f, posUnitPlayer.y, unitPlayerZOffset);
 
 		// 走るアニメーション
 		unitPlayer.ChangeAnimation(UnitAnimationType.WALK, 0, false);
-		{
-			var unit_ = unitPlayer;
-			unit_.transform.position = new Vector3(unit_.position.x + wposGameWorldOrigin.x,
-								unit_.position.y + wposGameWorldOrigin.y,
-								unit_.position.z + wposGameWorldOrigin.z);
-		}
+		unitPlayer.transform.position = new Vector3(unitPlayer.position.x + wposGameWorldOrigin.x,
+								unitPlayer.position.y + wposGameWorldOrigin.y,
+								unitPlayer.position.z + wposGameWorldOrigin.z);
 		playerBound = new Bounds(new Vector3(posUnitPlayer.x + 100.0f, posUnitPlayer.y, unitPlayerZOffset), new Vector3(150.0f, 500.0f, 2000.0f));
 
 		socialBridge = SocialPlatformSDKBridge.GetObjectInScene();
@@ -608,7 +605,7 @@ public class SceneControl : MonoBehaviour
 		}
 		
 		// 複数の敵を同一フレームで削除するケースがあるので、リスト式に廃棄する
-		if (listUnitDestoy.Count > 0) {
+		if (listUnitDestroy.Count > 0) {
 			this.gamemain_unit_destroy();
 		}
 		
@@ -769,7 +766,7 @@ public class SceneControl : MonoBehaviour
 			App.currentPlayer.defeatEnemy++;
 			App.currentPlayer.defeatWaveEnemy++;
 			
-			this.playSE((GameSE)(GameSE.SWIPE_1 + attackSERotate));
+			this.playSE(GameSE.SWIPE_1 + attackSERotate);
 			numEnemy++;
 		}
 		queueTouch.Clear();
@@ -796,11 +793,11 @@ public class SceneControl : MonoBehaviour
 				enemy_generate(0);
 			}
 			else if (App.currentPlayer.reinforce <= 2000) {
-				enemyGeneratePeriod = UnityEngine.Random.Range(1.5f, 3.0f);;
+				enemyGeneratePeriod = UnityEngine.Random.Range(1.5f, 3.0f);
 				enemy_generate(1);
 			}
 			else {
-				enemyGeneratePeriod = UnityEngine.Random.Range(1.2f, 2.3f);;
+				enemyGeneratePeriod = UnityEngine.Random.Range(1.2f, 2.3f);
 				enemy_generate(1);
 			}
 		}
@@ -813,12 +810,9 @@ public class SceneControl : MonoBehaviour
 		this.refBGFarTree.localPosition = this.backgroundFarTree;
 		
 		// プレイヤーを更新する
-		{
-			var unit_ = unitPlayer;
-			unit_.transform.position = new Vector3(unit_.position.x + wposGameWorldOrigin.x,
-								unit_.position.y + wposGameWorldOrigin.y,
-								unit_.position.z + wposGameWorldOrigin.z);
-		}
+		unitPlayer.transform.position = new Vector3(unitPlayer.position.x + wposGameWorldOrigin.x,
+								unitPlayer.position.y + wposGameWorldOrigin.y,
+								unitPlayer.position.z + wposGameWorldOrigin.z);
 		gamemain_lateupdate_playerunit();
 		gamemain_lateupdate_enemyunit();
 		gamemain_koban_lateupdate();
@@ -883,7 +877,7 @@ public class SceneControl : MonoBehaviour
 
 		// y オフセットから Z 軸 Order の計算を行う		
 		var yoffset = origin.y + offset.y;
-		var zoffset = (((float)yoffset) * zoffsetScale) + (((int)type) * 0.1f);
+		var zoffset = (yoffset * zoffsetScale) + (((int)type) * 0.1f);
 
 		unit.Horizontal = unit.masterAnimation.Horizontal;
 		unit.position = new Vector3(origin.x + offset.x, yoffset, zoffset);
@@ -907,7 +901,7 @@ public class SceneControl : MonoBehaviour
 	//--------------------------------------------------------------------------
 	private void gamemain_unit_destroy()
 	{
-		foreach (var item in listUnitDestoy) {
+		foreach (var item in listUnitDestroy) {
 			if (item.camp == UnitCamp.ENEMY) {
 				fieldUnitEnemy.Remove(item);
 			}
@@ -918,7 +912,7 @@ public class SceneControl : MonoBehaviour
 			GObject.Release(item);
 		}
 		
-		listUnitDestoy.Clear();
+		listUnitDestroy.Clear();
 	}
 	
 
@@ -947,11 +941,11 @@ public class SceneControl : MonoBehaviour
 	{
 		var player = App.currentPlayer;
 
-		var rule = player.reinforceTime - deltaTime;
-		player.reinforceTime = rule;
+		var remain = player.reinforceTime - deltaTime;
+		player.reinforceTime = remain;
 		
 		// 定期的に仲間が増える
-		if (rule < 0) {
+		if (remain < 0) {
 			player.reinforceTime = App.REINFORCE_PERIOD;
 
 			// 仲間が増える処理
@@ -993,12 +987,12 @@ public class SceneControl : MonoBehaviour
 				}
 				
 				add = add * hitratio;
-				var n1 = (long)add;
-				if (n1 < 0) {
-					n1 = 0;
+				var count = (long)add;
+				if (count < 0) {
+					count = 0;
 				}
 				
-				player.reinforce += n1;
+				player.reinforce += count;
 				
 				// 仲間増減の影響を受けないよう、戦績をクリアしておく
 				player.defeatWaveEnemyPop = 0;
@@ -1007,10 +1001,10 @@ public class SceneControl : MonoBehaviour
 				SaveData.Save();
 				
 				// 0 以下はお知らせしない
-				if (n1 > 0) {
+				if (count > 0) {
 					this.playSE(GameSE.SHOUT);
 					this.UI_Refresh_Reinforce();
-					this.setingame_notification(string.Format(Text.Get("NOTIFICATION_REINFORCE"), n1));
+					this.setingame_notification(string.Format(Text.Get("NOTIFICATION_REINFORCE"), count));
 				}
 			}
 		}
@@ -1019,21 +1013,21 @@ public class SceneControl : MonoBehaviour
 		// 味方キャラの生成処理
 		var unitnum = fieldUnitPlayer.Count;
 		
-		if (unitnum < 12 && player.reinforce > 0) {
-			var reinumr = player.reinforce;
+		if (unitnum < App.REINFORCE_FIELDCOUNT && player.reinforce > 0) {
+			var popnum = player.reinforce;
 			
-			if (reinumr > 12) {
-				reinumr = 12;
+			if (popnum > App.REINFORCE_FIELDCOUNT) {
+				popnum = App.REINFORCE_FIELDCOUNT;
 			}
 			
-			reinumr = reinumr - unitnum;
+			popnum = popnum - unitnum;
 			
-			if (reinumr > 0)
+			if (popnum > 0)
 			{
-				for (var i = 0; i < reinumr; i++)
+				for (var i = 0; i < popnum; i++)
 				{
 					// 左端から登場、指定した歩く位置まで直進する
-					var offsetY = UnityEngine.Random.Range(-100.0f, 100.0f);
+					var offsetY = UnityEngine.Random.Range(-App.UNITHEIGHT_RANGE, App.UNITHEIGHT_RANGE);
 					this.reinforcepop(UnitType.REINFORCE, new Vector3(this.posLeftAnchor.x, offsetY, 0.0f));
 				}
 			}
@@ -1050,22 +1044,22 @@ public class SceneControl : MonoBehaviour
 		unit.Setup(UnitCamp.PLAYER, type);
 		
 		var yoffset = origin.y;
-		var zoffset = (((float)yoffset) * zoffsetScale) + (((int)type) * 0.1f);
+		var zoffset = (yoffset * zoffsetScale) + (((int)type) * 0.1f);
 		
 		unit.Horizontal = unit.masterAnimation.Horizontal;
 		unit.position = new Vector3(origin.x, yoffset, zoffset);
 		unit.collisionMode = UnitCollisionMode.NORMAL;
 			
 		// 歩行速度は固定にする
-		unit.walkSpeed = 200.0f;
+		unit.walkSpeed = App.REINFORCE_POPSPEED;
 
 		//  目標地点まで移動する
 		{
 			Vector3 walk;
 			
 			walk = new Vector3();
-			walk.x = UnityEngine.Random.Range(posLeftAnchor.x + 50.0f, posUnitPlayer.x - 50.0f);
-			walk.y = UnityEngine.Random.Range(posUnitPlayer.y - 100.0f, posUnitPlayer.y + 100.0f);
+			walk.x = UnityEngine.Random.Range(posLeftAnchor.x + App.REINFORCE_WIDTHRANGE, posUnitPlayer.x - App.REINFORCE_WIDTHRANGE);
+			walk.y = UnityEngine.Random.Range(posUnitPlayer.y - App.UNITHEIGHT_RANGE, posUnitPlayer.y + App.UNITHEIGHT_RANGE);
 			walk.z = zoffset;
 			unit.nextPosition = walk;
 		}
@@ -1134,7 +1128,7 @@ public class SceneControl : MonoBehaviour
 		}
 		
 		if (count > 0) {
-			this.playSE((GameSE)(GameSE.SWIPE_1 + this.attackSERotate));
+			this.playSE(GameSE.SWIPE_1 + this.attackSERotate);
 
 			this.attackSERotate++;
 			if (this.attackSERotate >= 4) {
@@ -1167,7 +1161,7 @@ public class SceneControl : MonoBehaviour
 				socialBridge.SendLeaderboardScore(AppSocial.RANKINGID_PLAYTIME, player.playTime);
 			}
 
-			this.socialUpdateTime = 60.0f;
+			this.socialUpdateTime = App.SOCIALUPDATE_PERIOD;
 		}
 	}
 
@@ -1189,11 +1183,11 @@ public class SceneControl : MonoBehaviour
 			efx.contTime = 0.0f;
 			efx.state = 0;
 			efx.value = val;
-			var grr = UnityEngine.Random.Range(360.0f * 2, 360.0f * 4) / 30.0f; // 30 FPS ベースで計算した角度変化
+			var angle = UnityEngine.Random.Range(360.0f * 2, 360.0f * 4) / 30.0f; // 30 FPS ベースで計算した角度変化
 			if (UnityEngine.Random.Range(0, 100) < 50) {
-				grr = -grr;
+				angle = -angle;
 			}
-			efx.rotateSpeed = Quaternion.Euler(0.0f, 0.0f, grr);
+			efx.rotateSpeed = Quaternion.Euler(0.0f, 0.0f, angle);
 			efx.transform.localRotation = Quaternion.identity;
 			efx.transform.localScale = Vector3.one;
 
@@ -1250,17 +1244,13 @@ public class SceneControl : MonoBehaviour
 		var cnode = listAnmKoban.First;
 		
 		while (cnode != null) {
-			var node = cnode;
-			var efx = node.Value;
+			var efx = cnode.Value;
 			cnode = cnode.Next;
 			
 			// ゲームワールド位置から実行位置への論理座標変換を行う
-			{
-				var efx_ = efx;
-				efx_.transform.position = new Vector3(efx_.position.x + wposGameWorldOrigin.x,
-									efx_.position.y + wposGameWorldOrigin.y,
-									efx_.position.z + wposGameWorldOrigin.z);
-			}
+			efx.transform.position = new Vector3(efx.position.x + wposGameWorldOrigin.x,
+								efx.position.y + wposGameWorldOrigin.y,
+								efx.position.z + wposGameWorldOrigin.z);
 		}
 	}
 
@@ -1270,7 +1260,7 @@ public class SceneControl : MonoBehaviour
 		efx.contTime += deltaTime;
 		
 		// ０～１に
-		var ti = efx.contTime / (float)KOBAN_ANMTIME_1;
+		var ti = efx.contTime / KOBAN_ANMTIME_1;
 		var p = efx.tween.LinearInterpolate(Mathf.Clamp01(ti));	
 		
 		efx.position = new Vector3(p.x, p.y, efx.position.z);
@@ -1291,7 +1281,7 @@ public class SceneControl : MonoBehaviour
 		efx.contTime += deltaTime;
 		
 		// ０～１に
-		var ti = efx.contTime / (float)KOBAN_ANMTIME_2;
+		var ti = efx.contTime / KOBAN_ANMTIME_2;
 		var p = efx.tween.LinearInterpolate(Mathf.Clamp01(ti));	
 		
 		efx.position = new Vector3(p.x, p.y, efx.position.z);
@@ -1315,11 +1305,11 @@ public class SceneControl : MonoBehaviour
 		frame_gamesound = new int[9];
 		
 		this.camera2d_layer = this.camera2d.cullingMask;
-		this.camera2d.cullingMask = -2146959360;
+		this.camera2d.cullingMask = App.DisableCullMask;
 		
 		// Awake の段階では前バージョンのレイヤーに未復帰する
 		this.cameraGame_layer = this.cameraGame.cullingMask;
-		this.cameraGame.cullingMask = -2146959360;
+		this.cameraGame.cullingMask = App.DisableCullMask;
 	}
 
 	void Start()
@@ -1513,7 +1503,7 @@ public class SceneControl : MonoBehaviour
 		
 		stateinitialize_objectpool();
 
-		this.listUnitDestoy= new List<GameUnit>(128);
+		this.listUnitDestroy= new List<GameUnit>(128);
 		this.queueTouch= new Queue<TouchInfo>(128);
 		bgm.Load(BGMIndex.GAME01, true, true);
 
@@ -1715,9 +1705,9 @@ public class SceneControl : MonoBehaviour
 	
 	private void socialplatform_dashboard()
 	{
-		var cie = SocialPlatformSDKBridge.GetObjectInScene();
-		if (cie != null) {
-			cie.Dashboard();
+		var social = SocialPlatformSDKBridge.GetObjectInScene();
+		if (social != null) {
+			social.Dashboard();
 		}
 	}
 
