@@ -36,11 +36,11 @@ public sealed class AchievementRecord
         {
             if (pair.Key == "complete")
             {
-				this.complete = (pair.Value == trueString ? true : false);
+				this.complete = (pair.Value == trueString);
             }
             else if (pair.Key == "uploadsocialplatform")
             {
-				this.uploadSocialPlatform = (pair.Value == trueString ? true : false);
+				this.uploadSocialPlatform = (pair.Value == trueString);
             }
         }
     }

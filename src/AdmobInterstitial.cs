@@ -124,10 +124,7 @@ public class AdmobInterstitial : MonoBehaviour
 
 		admob = new GoogleAdmobInterstitial();
 
-		string appkey = string.Empty;
-		appkey = App.GOOGLEPLAY_PUBLIC_KEY;
-
-		admob.Initialize( ad.unitID, appkey, interstitialManager.name );
+		admob.Initialize( ad.unitID, App.GOOGLEPLAY_PUBLIC_KEY, interstitialManager.name );
 		// isOpen becomes true here, before any opened event arrives.
 		isOpen = true;
 	}

@@ -208,21 +208,18 @@ public class AdvertiseView : MonoBehaviour
 
 	public string GetAdmobAdvertiseID()
 	{
-		string stret = GoogleAdmob.GetAdvertisingID();
-		return stret;
+		return GoogleAdmob.GetAdvertisingID();
 	}
 
 	// これは本体側が参照でき無い物をここで調整してる
 	public string GetiOSAdvertiseID()
 	{
-		string stret = string.Empty;
-		return stret;
+		return string.Empty;
 	}
 
 	public string GetMicrosoftAdvertiseID()
 	{
-		string stret = MicrosoftAds.GetAdvertisingID();
-		return stret;
+		return MicrosoftAds.GetAdvertisingID();
 	}
 	
 	public static void Begin( int windowIndex )

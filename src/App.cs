@@ -232,10 +232,10 @@ public static class App
 		}
 		else
 		{
-			int num = App.lang639.IndexOf("-");
-			if (num >= 2)
+			int index = App.lang639.IndexOf("-");
+			if (index >= 2)
 			{
-				App.lang639 = App.lang639.Substring(0, num);
+				App.lang639 = App.lang639.Substring(0, index);
 			}
 		}
 	}

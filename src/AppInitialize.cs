@@ -65,8 +65,7 @@ public class AppInitialize : MonoBehaviour
 				typekey = LocaleSettings.DefaultType;
 			}
 			App.runType = typekey;
-			string newlang = null;
-			CurrentFontAsset.RefreshLanguage(newlang);
+			CurrentFontAsset.RefreshLanguage(null);
 		}
 		#endregion
 
@@ -116,21 +115,21 @@ public class AppInitialize : MonoBehaviour
 		
 		try {
 			path = ABPath.MasterLanguageFromResource("LocaleSettings");
-			TextAsset bytes1 = (TextAsset)Resources.Load(path, typeof(TextAsset));
-			if (bytes1 != null) {
-				if (LocaleSettings.Initialize(bytes1.text) != 0) {
+			TextAsset textAsset = (TextAsset)Resources.Load(path, typeof(TextAsset));
+			if (textAsset != null) {
+				if (LocaleSettings.Initialize(textAsset.text) != 0) {
 					Debug.LogError("LoadError: " + path);
 				}
-				Resources.UnloadAsset(bytes1);
+				Resources.UnloadAsset(textAsset);
 			}
 			
 			path = ABPath.MasterLanguageFromResource("MasterTrophy");
-			bytes1 = (TextAsset)Resources.Load(path, typeof(TextAsset));
-			if (bytes1 != null) {
-				if (MasterTrophy.Initialize(bytes1.text) != 0) {
+			textAsset = (TextAsset)Resources.Load(path, typeof(TextAsset));
+			if (textAsset != null) {
+				if (MasterTrophy.Initialize(textAsset.text) != 0) {
 					Debug.LogError("LoadError: " + path);
 				}
-				Resources.UnloadAsset(bytes1);
+				Resources.UnloadAsset(textAsset);
 			}
 		} catch (Exception ex) {
 			exception_string = ex.ToString();
@@ -150,21 +149,21 @@ public class AppInitialize : MonoBehaviour
 			string path;
 			
 			path = ABPath.MasterLanguageFromResource("TextBuiltIn", App.lang639, App.country3166);
-			TextAsset bytes1 = (TextAsset)Resources.Load(path, typeof(TextAsset));
-			if (bytes1 != null) {
-				if (Text.LoadFromString(bytes1.text) != 0) {
+			TextAsset textAsset = (TextAsset)Resources.Load(path, typeof(TextAsset));
+			if (textAsset != null) {
+				if (Text.LoadFromString(textAsset.text) != 0) {
 					Debug.LogError("LoadError: " + path);
 				}
-				Resources.UnloadAsset(bytes1);
+				Resources.UnloadAsset(textAsset);
 			}
 			
 			path = ABPath.MasterLanguageFromResource("TextApp", App.lang639, App.country3166);
-			bytes1 = (TextAsset)Resources.Load(path, typeof(TextAsset));
-			if (bytes1 != null) {
-				if (Text.LoadFromString(bytes1.text) != 0) {
+			textAsset = (TextAsset)Resources.Load(path, typeof(TextAsset));
+			if (textAsset != null) {
+				if (Text.LoadFromString(textAsset.text) != 0) {
 					Debug.LogError("LoadError: " + path);
 				}
-				Resources.UnloadAsset(bytes1);
+				Resources.UnloadAsset(textAsset);
 			}
 		} catch (Exception ex) {
 			exception_string = ex.ToString();

@@ -11,7 +11,7 @@ public class AsciiMasterParser
 
 	private int maxFieldCol;
 
-	private AsciiMasterParser.ColPosition[] colfields;
+	private ColPosition[] colfields;
 
 	private char[] dataImage;
 
@@ -35,7 +35,7 @@ public class AsciiMasterParser
 	{
 		this.ParseCharacter = '\t';
 		this.maxFieldCol = maxcol;
-		this.colfields = new AsciiMasterParser.ColPosition[maxcol];
+		this.colfields = new ColPosition[maxcol];
 		if (data != null)
 		{
 			this.dataImage = data.ToCharArray();
@@ -75,16 +75,16 @@ public class AsciiMasterParser
 			return false;
 		}
 		int i = this.processByte;
-		char[] array = this.dataImage;
+		char[] data = this.dataImage;
 		while (i < this.dataLength)
 		{
-			if (array[i] == '\r' || array[i] == '\n')
+			if (data[i] == '\r' || data[i] == '\n')
 			{
 				break;
 			}
 			i++;
 		}
-		while (i < this.dataLength && (array[i] == '\r' || array[i] == '\n'))
+		while (i < this.dataLength && (data[i] == '\r' || data[i] == '\n'))
 		{
 			i++;
 		}
@@ -100,11 +100,6 @@ public class AsciiMasterParser
 
 	public bool ReadLine()
 	{
-		int num = -1;
-		if (num >= this.maxFieldCol)
-		{
-			return true;
-		}
 		if (this.IsEnd())
 		{
 			this.Column = 0;
@@ -116,15 +111,14 @@ public class AsciiMasterParser
 		{
 			this.Column = this.maxFieldCol;
 		}
-		num = this.Column;
 		this.NextLine();
 		return true;
 	}
 
 	public bool Read(int maxcol)
 	{
-		int num = this.processByte;
-		char[] array = this.dataImage;
+		int pos = this.processByte;
+		char[] data = this.dataImage;
 		char parseCharacter = this.ParseCharacter;
 		if (maxcol < 0)
 		{
@@ -134,37 +128,37 @@ public class AsciiMasterParser
 		{
 			return false;
 		}
-		this.colfields[this.processParse].start = num;
-		while (num < this.dataLength)
+		this.colfields[this.processParse].start = pos;
+		while (pos < this.dataLength)
 		{
-			if (array[num] == parseCharacter)
+			if (data[pos] == parseCharacter)
 			{
-				this.colfields[this.processParse].length = num - this.colfields[this.processParse].start;
+				this.colfields[this.processParse].length = pos - this.colfields[this.processParse].start;
 				this.trimcol(this.processParse);
 				this.processParse++;
-				num++;
+				pos++;
 				if (this.processParse == maxcol)
 				{
-					this.processByte = num;
+					this.processByte = pos;
 					this.Column = this.processParse;
 					return true;
 				}
 				if (this.processParse >= this.maxFieldCol)
 				{
-					this.processByte = num;
+					this.processByte = pos;
 					this.Column = this.processParse;
 					return true;
 				}
-				this.colfields[this.processParse].start = num;
+				this.colfields[this.processParse].start = pos;
 			}
 			else
 			{
-				if (array[num] == '\r' || array[num] == '\n')
+				if (data[pos] == '\r' || data[pos] == '\n')
 				{
-					this.colfields[this.processParse].length = num - this.colfields[this.processParse].start;
+					this.colfields[this.processParse].length = pos - this.colfields[this.processParse].start;
 					this.trimcol(this.processParse);
 					this.processParse++;
-					this.processByte = num;
+					this.processByte = pos;
 					this.Column = this.processParse;
 					if (this.Column > this.maxFieldCol)
 					{
@@ -172,10 +166,10 @@ public class AsciiMasterParser
 					}
 					return true;
 				}
-				num++;
+				pos++;
 			}
 		}
-		this.colfields[this.processParse].length = num - this.colfields[this.processParse].start;
+		this.colfields[this.processParse].length = pos - this.colfields[this.processParse].start;
 		this.trimcol(this.processParse);
 		this.processParse++;
 		this.Column = this.processParse;
@@ -188,22 +182,22 @@ public class AsciiMasterParser
 
 	private void trimcol(int col)
 	{
-		char[] array = this.dataImage;
-		int num = this.colfields[this.processParse].length;
-		int num2 = this.colfields[this.processParse].start;
+		char[] data = this.dataImage;
+		int length = this.colfields[this.processParse].length;
+		int start = this.colfields[this.processParse].start;
 		int i;
-		for (i = 0; i < num; i++)
+		for (i = 0; i < length; i++)
 		{
-			if (array[i + num2] != ' ')
+			if (data[i + start] != ' ')
 			{
 				break;
 			}
 			this.colfields[this.processParse].start++;
 			this.colfields[this.processParse].length--;
 		}
-		for (int j = num - 1; j >= i; j--)
+		for (int j = length - 1; j >= i; j--)
 		{
-			if (array[j + num2] != ' ')
+			if (data[j + start] != ' ')
 			{
 				break;
 			}
@@ -217,13 +211,12 @@ public class AsciiMasterParser
 		{
 			return null;
 		}
-		int num = this.colfields[col].length;
-		if (num <= 0)
+		int length = this.colfields[col].length;
+		if (length <= 0)
 		{
 			return string.Empty;
 		}
-		string result = new string(this.dataImage, this.colfields[col].start, num);
-		return result;
+		return new string(this.dataImage, this.colfields[col].start, length);
 	}
 
 	public int Integer(int col)
@@ -232,12 +225,12 @@ public class AsciiMasterParser
 		{
 			return -1;
 		}
-		int num = this.colfields[col].length;
-		if (num <= 0)
+		int length = this.colfields[col].length;
+		if (length <= 0)
 		{
 			return 0;
 		}
-		string value = new string(this.dataImage, this.colfields[col].start, num);
+		string value = new string(this.dataImage, this.colfields[col].start, length);
 		int result;
 		if (!InvariantParse.TryParse(value, out result))
 		{
@@ -252,12 +245,12 @@ public class AsciiMasterParser
 		{
 			return -1L;
 		}
-		int num = this.colfields[col].length;
-		if (num <= 0)
+		int length = this.colfields[col].length;
+		if (length <= 0)
 		{
 			return 0L;
 		}
-		string value = new string(this.dataImage, this.colfields[col].start, num);
+		string value = new string(this.dataImage, this.colfields[col].start, length);
 		long result;
 		if (!InvariantParse.TryParse(value, out result))
 		{
@@ -272,12 +265,12 @@ public class AsciiMasterParser
 		{
 			return -1f;
 		}
-		int num = this.colfields[col].length;
-		if (num <= 0)
+		int length = this.colfields[col].length;
+		if (length <= 0)
 		{
 			return 0f;
 		}
-		string value = new string(this.dataImage, this.colfields[col].start, num);
+		string value = new string(this.dataImage, this.colfields[col].start, length);
 		float result;
 		if (!InvariantParse.TryParse(value, out result))
 		{

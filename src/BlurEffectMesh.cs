@@ -243,10 +243,8 @@ public class BlurEffectMesh : MonoBehaviour
 		
 // 画像は800*...スケールなので、画像サイズをbaseサイズに変更に変更する。
 
-		float base_width  = BASE_WIDTH;
-		float base_height = BASE_HEIGHT;
-		base_width  = GUICameraResize.WorldWidth;
-		base_height = GUICameraResize.WorldHeight;
+		float base_width  = GUICameraResize.WorldWidth;
+		float base_height = GUICameraResize.WorldHeight;
 		
 		for (int index=0; index<this.blurPlane; ++index)
 		{

@@ -58,9 +58,8 @@ public class CurrentFontAsset : MonoBehaviour
             return;
         }
 
-        // Eight slots indexed by the FontType value, so every FontType must cast to a number from
-        // 0 to 7.
-        font_res = new FontResource[ 8 ];
+        // One slot for each FontType value below MAX.
+        font_res = new FontResource[ ( int )FontResource.FontType.MAX ];
 
         DontDestroyOnLoad( gameObject );
         _instance = this;

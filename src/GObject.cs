@@ -151,21 +151,21 @@ public class GObject
         if (efxPool != null) { efxPool.Clear(); efxPool = null; }
         if (ssSpritePool != null)
         {
-            SsSprite[] array = ssSpritePool.ToArray();
-            for (int i = 0; i < array.Length; i++)
+            SsSprite[] sprites = ssSpritePool.ToArray();
+            for (int i = 0; i < sprites.Length; i++)
             {
-                array[i].Animation = null;
-                UnityEngine.Object.Destroy(array[i].gameObject);
+                sprites[i].Animation = null;
+                UnityEngine.Object.Destroy(sprites[i].gameObject);
             }
             ssSpritePool.Clear();
             ssSpritePool = null;
         }
         if (smEfxPool != null)
         {
-            UnitySpriteAnimation[] array2 = smEfxPool.ToArray();
-            for (int j = 0; j < array2.Length; j++)
+            UnitySpriteAnimation[] sprites = smEfxPool.ToArray();
+            for (int i = 0; i < sprites.Length; i++)
             {
-                UnityEngine.Object.Destroy(array2[j].gameObject);
+                UnityEngine.Object.Destroy(sprites[i].gameObject);
             }
             smEfxPool.Clear();
             smEfxPool = null;
@@ -182,11 +182,7 @@ public class GObject
         {
             GObject.Alloc_unitPool(unitpool_capacity);
         }
-        GameUnit unit = unitPoolStack.Pop();
-
-        if (unit == null) return null;
-
-        return unit;
+        return unitPoolStack.Pop();
     }
 
 
@@ -231,17 +227,17 @@ public class GObject
         {
             GObject.Alloc_ssSpritePool(sssprpool_capacity);
         }
-        SsSprite group = ssSpritePoolStack.Pop();
+        SsSprite sprite = ssSpritePoolStack.Pop();
 
-        if (group == null) return null;
+        if (sprite == null) return null;
 
-        group.Speed = 1.0F;
-        group.hFlip = false;
-        group.gameObject.SetActive(true);
-        group.gameObject.transform.localRotation = Quaternion.identity;
-        group.gameObject.transform.localScale = Vector3.one;
+        sprite.Speed = 1.0F;
+        sprite.hFlip = false;
+        sprite.gameObject.SetActive(true);
+        sprite.gameObject.transform.localRotation = Quaternion.identity;
+        sprite.gameObject.transform.localScale = Vector3.one;
 
-        return group;
+        return sprite;
     }
 
     /// <summary>
@@ -276,13 +272,13 @@ public class GObject
             GObject.Alloc_smEfxPool(smefxpool_capacity);
         }
 
-        UnitySpriteAnimation group = smEfxPoolStack.Pop();
+        UnitySpriteAnimation sprite = smEfxPoolStack.Pop();
 
-        if (group == null) return null;
+        if (sprite == null) return null;
 
-        group.gameObject.SetActive(true);
+        sprite.gameObject.SetActive(true);
 
-        return group;
+        return sprite;
     }
 
 
@@ -378,9 +374,9 @@ public class GObject
         }
         for (int i = 0; i < alc; i++)
         {
-            GameEfx gs = new GameEfx();
-            GObject.efxPool.Add(gs);
-            GObject.efxPoolStack.Push(gs);
+            GameEfx efx = new GameEfx();
+            GObject.efxPool.Add(efx);
+            GObject.efxPoolStack.Push(efx);
         }
     }
 
@@ -399,11 +395,11 @@ public class GObject
         for (int i = 0; i < alc; i++)
         {
             GameObject gobj = UnityEngine.Object.Instantiate(GObject.prefabUnit, GObject.posDisplayOut, Quaternion.identity) as GameObject;
-            SsSprite unity = gobj.GetComponent<SsSprite>();
+            SsSprite sprite = gobj.GetComponent<SsSprite>();
             gobj.SetActive(false);
 
-            GObject.ssSpritePool.Add(unity);
-            GObject.ssSpritePoolStack.Push(unity);
+            GObject.ssSpritePool.Add(sprite);
+            GObject.ssSpritePoolStack.Push(sprite);
         }
     }
     /// <summary>
@@ -420,11 +416,11 @@ public class GObject
         for (int i = 0; i < alc; i++)
         {
             GameObject gobj = UnityEngine.Object.Instantiate(GObject.prefabEfx, GObject.posDisplayOut, Quaternion.identity) as GameObject;
-            UnitySpriteAnimation smuity = gobj.GetComponent<UnitySpriteAnimation>();
+            UnitySpriteAnimation sprite = gobj.GetComponent<UnitySpriteAnimation>();
             gobj.SetActive(false);
 
-            GObject.smEfxPool.Add(smuity);
-            GObject.smEfxPoolStack.Push(smuity);
+            GObject.smEfxPool.Add(sprite);
+            GObject.smEfxPoolStack.Push(sprite);
         }
     }
 

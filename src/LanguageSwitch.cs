@@ -81,7 +81,7 @@ public class LanguageSwitch : MonoBehaviour {
 			}
 		break;
 		case Mode.Application_AppVersion:
-                result = string.Format(Text.Get(TextID),"1.0.0");
+                result = string.Format(Text.Get(TextID),Version.AppVersion);
             break;
         }
         return result;

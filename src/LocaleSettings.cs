@@ -66,7 +66,7 @@ public static class LocaleSettings
 					{
 						for (i = 0; i < versions.Length; i++)
 						{
-							if ("20141201a" == versions[i])
+							if (Version.Protocol == versions[i])
 							{
 								is_version_ok = true;
 								break;

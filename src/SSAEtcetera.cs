@@ -19,15 +19,13 @@ public static class SSAEtcetera
         for( int i=0; i< parts.Length; i++ )
         {
             if( parts[i].Name != objectname ) continue;
-            var l = parts[i].UserKeys;
-
-            var uarr = l.ToArray();
+            var uarr = parts[i].UserKeys.ToArray();
             for( int j = 0; j < uarr.Length; j++ )
             {
                 // Only the key value is lowercased, so tagname must already be lowercase to match.
                 if( uarr[j].Value.String.ToLowerInvariant() == tagname )
                 {
-                    res.Add( (float)uarr[j].Time );
+                    res.Add( uarr[j].Time );
                 }
             }
         }

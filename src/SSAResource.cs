@@ -126,9 +126,7 @@ public sealed class SSAResource
 
         ires = imat = iani = 0;
 
-        var sptobj = new Object[ objs.Length ];
-        for( i=0 ; i<objs.Length ; ++i ){sptobj[i] = objs[i];}
-        foreach( Object obj in sptobj )
+        foreach( Object obj in objs )
         {
             SsAnimation ani = obj as SsAnimation;
             if( ani != null )

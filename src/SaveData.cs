@@ -61,8 +61,8 @@ public static class SaveData
 		{
 			string 	saveDataStr = sb.ToString();
 
-			string	realpath	= ABPath.SaveData("appv2gp.dat", 1);
-			string	threadpath	= ABPath.SaveData("appv2gp.bak", 1);
+			string	realpath	= ABPath.SaveData(App.FILE_SAVEDATA_V2, 1);
+			string	backuppath	= ABPath.SaveData(App.FILE_SAVEDATA_V2_BACKUP, 1);
 			//	書き込み準備。
 			string directory = Path.GetDirectoryName(realpath);
 			if (!IOMasterFile.IsDirectoryExists(directory)) {
@@ -77,18 +77,18 @@ public static class SaveData
 			}
 
 			//	古いバックアップを削除する。
-			if (IOMasterFile.IsExists(threadpath)
+			if (IOMasterFile.IsExists(backuppath)
 				&& IOMasterFile.IsExists(realpath)
 				)
 			{
-				IOMasterFile.Delete(threadpath);
+				IOMasterFile.Delete(backuppath);
 			}
 
 			//	保存先の何らかがあるならここでバックアップ。
 			if (IOMasterFile.IsExists(realpath))
 			{
-				IOMasterFile.Move(realpath, threadpath);
-				iCloudDoNotBackup.Unbackup(threadpath);
+				IOMasterFile.Move(realpath, backuppath);
+				iCloudDoNotBackup.Unbackup(backuppath);
 			}
 			//	ファイルの削除
 			if (IOMasterFile.IsExists(realpath))
@@ -102,8 +102,7 @@ public static class SaveData
 		}
 		catch (Exception e)
 		{
-			var debugString = e.ToString();
-			App.DebugLog(debugString);
+			App.DebugLog(e.ToString());
 			return false;
 		}
 
@@ -139,7 +138,7 @@ public static class SaveData
 	public static LoadResult Load()
 	{
 		LoadResult result;
-		result = loadfile("appv2gp.dat", 1);
+		result = loadfile(App.FILE_SAVEDATA_V2, 1);
 		if( result == LoadResult.ERROR ) { return result; }
 
 		if (
@@ -148,7 +147,7 @@ public static class SaveData
 				result == LoadResult.VERSIONERROR
 		)
 		{
-			result = loadfile("appv2gp.bak", 1);
+			result = loadfile(App.FILE_SAVEDATA_V2_BACKUP, 1);
 			if (result == LoadResult.ERROR || result == LoadResult.VERSIONERROR)
 			{
 				return LoadResult.ERROR;
@@ -168,8 +167,7 @@ public static class SaveData
 		{
 			string savedatastring;
 
-			int pathtype		= type;
-			string path			= ABPath.SaveData(file, pathtype);
+			string path			= ABPath.SaveData(file, type);
 			//	ファイルの存在チェック
 			if (!IOMasterFile.IsExists(path))
 			{
@@ -200,15 +198,13 @@ public static class SaveData
 			buffer = CryptographyDES.Decrypt(buffer, App.ENCRYPTKEY_SAVEDATA_KEY_BYTE, App.ENCRYPTKEY_SAVEDATA_VEC_BYTE);
 			readsize = buffer.Length;
 
-			var enc = System.Text.Encoding.UTF8;
-			savedatastring = enc.GetString(buffer, 0, readsize);
+			savedatastring = Encoding.UTF8.GetString(buffer, 0, readsize);
 
 			return parse_saveload(savedatastring);
 		}
 		catch ( Exception e )
 		{
-			var debugString = e.ToString();
-			App.DebugLog(debugString);
+			App.DebugLog(e.ToString());
 			return LoadResult.ERROR;
 		}
 

@@ -155,13 +155,11 @@ public class SoundBGM : MonoBehaviour
 			return;
 		}
 
-		AudioSource[] aso;
-		
-		aso = GetComponents<AudioSource>();
+		AudioSource[] sources = GetComponents<AudioSource>();
 		bgm = new PlayAudioSource();
 		bgmSub = new PlayAudioSource();
-		bgm.source = new AudioSource[2] { aso[0], aso[1] };
-		bgmSub.source = new AudioSource[1] { aso[2] };
+		bgm.source = new AudioSource[2] { sources[0], sources[1] };
+		bgmSub.source = new AudioSource[1] { sources[2] };
 		
 		UpdateAppVolumeSetting();
 
@@ -323,10 +321,10 @@ public class SoundBGM : MonoBehaviour
 		yield return new WaitForSeconds(1.0f);
 		while (bgm != null && loadIndex_nextqueue >= 0) {
 			if (bgm.isPlaying == false) {
-				int tmp = loadIndex_nextqueue;
+				int index = loadIndex_nextqueue;
 				loadIndex_nextqueue = -1;
 
-				Load(tmp, false, true);
+				Load(index, false, true);
 				yield break;
 			}
 			yield return new WaitForSeconds(1.0f);

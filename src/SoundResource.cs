@@ -95,8 +95,8 @@ public sealed class SoundResource
     /// </summary>
     private void setupobjects( string name, Object[] objs )
     {
-        int i, ires, itex;
-        ires = itex = 0;
+        int i, ires, idic;
+        ires = idic = 0;
 
         for( i = 0; i < objs.Length; i++ )
         {
@@ -108,7 +108,7 @@ public sealed class SoundResource
 
             if( objs[ i ] is SoundClipDictionary )
             {
-                itex++;
+                idic++;
                 continue;
             }
         }
@@ -116,7 +116,7 @@ public sealed class SoundResource
         soundNames = new string[ ires ];
         res_audioclip = new AudioClip[ ires ];
 
-        ires = itex = 0;
+        ires = idic = 0;
 
         foreach( Object obj in objs )
         {
@@ -124,7 +124,7 @@ public sealed class SoundResource
             if( null != dic )
             {
                 res_sounddic = dic;
-                itex++;
+                idic++;
                 continue;
             }
 

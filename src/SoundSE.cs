@@ -202,13 +202,12 @@ public class SoundSE : MonoBehaviour
 		group = null;
 		groupIndex = null;
 		
-		AudioSource[] ass = GetComponents<AudioSource>();
-		if (ass != null) {
-			for (int i = 0; i < ass.Length; i++) {
-				DestroyImmediate(ass[i]);
+		AudioSource[] sources = GetComponents<AudioSource>();
+		if (sources != null) {
+			for (int i = 0; i < sources.Length; i++) {
+				DestroyImmediate(sources[i]);
 			}
 		}
-		ass = null;
 	}
 	
 	static System.Collections.Generic.Dictionary<string, SoundSE> _instance;

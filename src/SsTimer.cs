@@ -25,10 +25,6 @@ public class SsTimer
 	
 	public static float ElapsedTime()
 	{
-		float 	time;
-	
-		time = ( Time.realtimeSinceStartup - _startTime ) * 1000.0f;
-		
-		return time;
+		return ( Time.realtimeSinceStartup - _startTime ) * 1000.0f;
 	}
 }

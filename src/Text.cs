@@ -59,14 +59,12 @@ public static class Text
 	/** 言語ファイルの文字列を渡すと辞書データを作る。 */
 	public static int LoadFromString(string text) {
 		//	よみこみ
-		char[] c = new char[] { '\t' };
-
 		using (var sr = new StringReader(text))
 		{
 			string line = sr.ReadLine();
 			while (line != null)
 			{
-				string[] stringValue = line.Split(c);
+				string[] stringValue = line.Split(split_char);
 				if (stringValue.Length >= 2 && (!dic.ContainsKey(stringValue[0]) && stringValue[1].Length > 0) )
 				{
 					if (stringValue[1].IndexOf ('|') >= 0) {

@@ -106,7 +106,7 @@ public sealed class UnlockRecord
 		{
 			if (InvariantParse.TryParse(pair.Value, out value))
 			{
-				dic_record[pair.Key] = (int)value;
+				dic_record[pair.Key] = value;
 			}
 		}
 	}

@@ -4,7 +4,7 @@ public static class WWWExtensions
 {
 	public static bool isAvailableTextureFormat(this WWW www)
 	{
-		if ((object)www == null || !string.IsNullOrEmpty(www.error))
+		if (www == null || !string.IsNullOrEmpty(www.error))
 		{
 			return false;
 		}

@@ -17,7 +17,7 @@ public class iAdBanner
 	public static Vector2 GetLandscapeViewSize()
 	{
 		Vector2 ret;
-		ret.x = (float)Screen.width;
+		ret.x = Screen.width;
 		ret.y = 66.0f;
 
 		return ret;
