@@ -72,7 +72,7 @@ public class ButtonManager : MonoBehaviour {
             return (false);
         }
 
-        return (g_instance.isBlockState[blockGroup] > 0) ? true : false;
+        return (g_instance.isBlockState[blockGroup] > 0);
     }
 
     //==========================================================

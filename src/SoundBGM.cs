@@ -268,15 +268,15 @@ public class SoundBGM : MonoBehaviour
 		// 切り替え前はフェードしていてほしいので切る。
 		if (loadIndex >= 0 && bgm.isPlaying == true) {
 			if (fadeTime > 0.0f) {
-				float wpol;
-				float vpolmax = App.appConfig.volumeBGM;
+				float volume;
+				float maxVolume = App.appConfig.volumeBGM;
 				
 				fadeProcTime = 0.0f;
 				while (fadeProcTime < fadeTime) {
 					yield return null;
 					fadeProcTime += Time.deltaTime;
-					wpol = Mathf.Lerp(vpolmax, 0.0f, fadeProcTime / fadeTime);
-					bgm.volume = CalcConfigToVolume(wpol);
+					volume = Mathf.Lerp(maxVolume, 0.0f, fadeProcTime / fadeTime);
+					bgm.volume = CalcConfigToVolume(volume);
 				}
 			}
 			bgm.Stop();
@@ -385,15 +385,15 @@ public class SoundBGM : MonoBehaviour
 
 		if (loadIndex >= 0 && bgm.isPlaying == true &&
 		    bgm.volume >= App.appConfig.volumeBGM && fadeTime > 0.0f) {
-			float wpol;
-			float vpolmax = App.appConfig.volumeBGM;
+			float volume;
+			float maxVolume = App.appConfig.volumeBGM;
 			
 			fadeProcTime = 0.0f;
 			while (fadeProcTime < fadeTime) {
 				yield return null;
 				fadeProcTime += Time.deltaTime;
-				wpol = Mathf.Lerp(vpolmax, 0.0f, fadeProcTime / fadeTime);
-				bgm.volume = CalcConfigToVolume(wpol);
+				volume = Mathf.Lerp(maxVolume, 0.0f, fadeProcTime / fadeTime);
+				bgm.volume = CalcConfigToVolume(volume);
 			}
 		}
 		bgm.volume = 0.0f;
@@ -413,15 +413,15 @@ public class SoundBGM : MonoBehaviour
 
 		if (bgm.volume <= 0.0f && App.appConfig.switchBGM) {
 			if (fadeTime > 0.0f) {
-				float wpol;
-				float vpolmax = App.appConfig.volumeBGM;
+				float volume;
+				float maxVolume = App.appConfig.volumeBGM;
 				
 				fadeProcTime = 0.0f;
 				while (fadeProcTime < fadeTime) {
 					yield return null;
 					fadeProcTime += Time.deltaTime;
-					wpol = Mathf.Lerp(0.0f, vpolmax, fadeProcTime / fadeTime);
-					bgm.volume = CalcConfigToVolume(wpol);
+					volume = Mathf.Lerp(0.0f, maxVolume, fadeProcTime / fadeTime);
+					bgm.volume = CalcConfigToVolume(volume);
 				}
 			}
 			bgm.volume = CalcConfigToVolume(App.appConfig.volumeBGM);
