@@ -568,10 +568,10 @@ public class SceneControl : MonoBehaviour
 	{
 		yield return null;
 		
-		var prtime = (float)0;
+		var prtime = 0.0f;
 		var tween = new SimpleTween.Tween(SimpleTween.Method.EaseOut, false,
 							posLeftAnchor, posUnitPlayer);
-		var scv = (float)0;
+		var scv = 0.0f;
 		
 		while (scv <= 1.0f) {
 			prtime += Time.deltaTime;
@@ -580,13 +580,11 @@ public class SceneControl : MonoBehaviour
 			var p = tween.LinearInterpolate(Mathf.Clamp01(scv));
 			unitPlayer.position.x = p.x;
 			
-			var unit_ = unitPlayer;
-			var pos = new Vector3(unit_.position.x + wposGameWorldOrigin.x,
-								unit_.position.y + wposGameWorldOrigin.y,
-								unit_.position.z + wposGameWorldOrigin.z);
-			unit_.transform.position = pos;
+			unitPlayer.transform.position = new Vector3(unitPlayer.position.x + wposGameWorldOrigin.x,
+								unitPlayer.position.y + wposGameWorldOrigin.y,
+								unitPlayer.position.z + wposGameWorldOrigin.z);
 			
-			unit_.UpdateCollisionPosition();
+			unitPlayer.UpdateCollisionPosition();
 			yield return null;
 		}
 	}
@@ -1539,7 +1537,7 @@ public class SceneControl : MonoBehaviour
 		
 		var tween = new SimpleTween.Tween(SimpleTween.Method.EaseOut, false,
 							cameraGame.transform.localPosition, Vector2.zero);
-		var tc = (float)0;
+		var tc = 0.0f;
 		
 		while (tc < 1.0f) {
 			tc += Time.deltaTime;
